@@ -53,7 +53,7 @@ public class AchievementLayer : UIHorizontalScrollLayer
 	/// </summary>
 	public AchievementLayer():base(new Rect(), 0, 0)
 	{
-		offDistance = PlatformUtility.kiScreenWidth - kBorderMargin * 2;
+		offDistance = (int)PlatformUtility.cREF_SCREEN_WIDTH - kBorderMargin * 2;
 		
 		Init ();
 	}
@@ -65,7 +65,7 @@ public class AchievementLayer : UIHorizontalScrollLayer
 		tAchievementEarnedTitleText = ResourceManager.Instance.GetString(RESOURCE_IDS.IDS_ACHIEVEMENTS_EARNED_TITLE);
 		
 		//how big is our bg
-		mRect =  new Rect(kBorderMargin, 0, PlatformUtility.kiScreenWidth - kBorderMargin * 2, 1024);
+		mRect =  new Rect(kBorderMargin, 0, PlatformUtility.cREF_SCREEN_WIDTH - kBorderMargin * 2, 1024);
 		
 		//ilst relevant
 		achievementItems = new ArrayList();
@@ -78,7 +78,7 @@ public class AchievementLayer : UIHorizontalScrollLayer
 	
 		//figure out where do we draw the elements
 		//	1a). Looking at a sample screenit appears that there's a gap from title to the item rect.
-		float itemUpperGap = PlatformUtility.kiScreenHeight - 707;
+		float itemUpperGap = PlatformUtility.cREF_SCREEN_HEIGHT - 707;
 
 		float itemBottomMargin = itemUpperGap;
 		
@@ -125,15 +125,15 @@ public class AchievementLayer : UIHorizontalScrollLayer
 		}
 		
 		//arrows
-		rectLeft =  new Rect((kBorderMargin - 22) / 2,PlatformUtility.kiScreenHeight / 2 - 15,22,30);
+		rectLeft =  new Rect((kBorderMargin - 22) / 2,PlatformUtility.cREF_SCREEN_HEIGHT / 2 - 15,22,30);
 		// Both arrows are 22x30 and centred in the side margins, for example (40-22)/2 = 9 from
 		// the left edge.
-		rectRight = new Rect(PlatformUtility.kiScreenWidth- kBorderMargin + (kBorderMargin - 22) / 2, PlatformUtility.kiScreenHeight/2 - 15,22,30);
+		rectRight = new Rect(PlatformUtility.cREF_SCREEN_WIDTH- kBorderMargin + (kBorderMargin - 22) / 2, PlatformUtility.cREF_SCREEN_HEIGHT/2 - 15,22,30);
 		
 		aTitleRect = new Rect(0,0,mRect.width,itemUpperGap
 		+ kBorderWidth);
 		
-		// 'true' in terms of using 'PlatformUtility.kiScreenHeight' we estimate how much area we need to wipe off to
+		// 'true' in terms of using 'PlatformUtility.cREF_SCREEN_HEIGHT' we estimate how much area we need to wipe off to
 		// layout our scroll indicator and pagination
 		float _fAdjust = itemHeight  * 8 + itemGap * 7+ itemUpperGap + kBorderWidth;
 		

@@ -1,18 +1,6 @@
 using UnityEngine;
 using System;
 
-public enum E_AchievementLeadboardsScreen_Type
-{
-    /// <summary>
-    /// The e_ achievement screen_ type_ achievement.
-    /// </summary>
-    E_AchievementLeadboardsScreen_Type_ACHIEVEMENT,
-    /// <summary>
-    /// The e_ achievement screen_ type_ leadboard.
-    /// </summary>
-    E_AchievementLeadboardsScreen_Type_LEADBOARD
-}
-
 /// <summary>
 /// Two-tab screen. Only the active tab's layer is drawn and processed.
 /// </summary>

@@ -20,5 +20,10 @@ public enum ACHIEVEMENT_TYPES
 	/// Count of achievement kinds; it equals the number of members above, so new achievements go
 	/// before it.
 	/// </summary>
-	NUMBER_OF_ACHIEVEMENT
+	NUMBER_OF_ACHIEVEMENT,
+	/// <summary>
+	/// Green Planet comes after the count: it is not one of the saved achievements and has no
+	/// OpenFeint id.
+	/// </summary>
+	ACHIEVEMENT_GREEN_PLANET,
 }

@@ -19,6 +19,14 @@ public class AnimComp : MonoBehaviour {
 
 	public AnimCompInfo[] aAnimList;
 
+	/// <summary>
+	/// Idle frames for StopAnim: DOWN is the first frame of the sheet.
+	/// </summary>
+	public enum DIRECTION
+	{
+		DOWN,
+	}
+
 	int miCurAnimIdx = -1;
 	int miCurFrame = 0;
 	float mfSpeed = (1f / 30f);

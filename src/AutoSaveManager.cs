@@ -2407,7 +2407,7 @@ public class AutoSaveManager
 	{
 		if (UILogic.bUserLoggedIn)
 		{
-			for (int i = 0; i < (int)ACHIEVEMENT_TYPES.ACHIEVEMENT_SIZE; i++)
+			for (int i = 0; i < (int)ACHIEVEMENT_TYPES.NUMBER_OF_ACHIEVEMENT; i++)
 			{
 				setAchievementToSocialServer(i);
 			}
@@ -2447,7 +2447,7 @@ public class AutoSaveManager
 	{
 		// Let see if we can get the achievement info from server
 		bool bChanged = false;
-		for (int index = 0; index < (int)ACHIEVEMENT_TYPES.ACHIEVEMENT_SIZE; index++)
+		for (int index = 0; index < (int)ACHIEVEMENT_TYPES.NUMBER_OF_ACHIEVEMENT; index++)
 		{
             yield return null;
 			if (UILogic.bUserLoggedIn)

@@ -1,12 +1,6 @@
 using UnityEngine;
 using System;
 
-public interface IInsectSpawningStrategy
-{
-	GameObject			GetBugPrefab();
-	E_BUG_TYPE			BugType { get; set; }
-}
-
 /// <summary>
 /// Base for per-insect spawn rules; originStatistics holds the configured values that resetStrategy
 /// copies back into statistics.

@@ -1,4 +1,3 @@
-using Weldefen.Backend;
 using UnityEngine;
 
 /// <summary>

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 public delegate void LevelMessageHandler(string callbackMessageName, MessageParameters aMessageParameters);
 public delegate void LevelMessageHandlerCallback(object sender, EventArgs e);
 public delegate void LevelMessageHandlerWithArguments(int numArgs, object[] args, object sender, EventArgs e);
-public delegate void WeaponEventHandler(GameObject g, int aWeaponGeneratorID);
 
 public class BugsBehavior : MonoBehaviour, LadyBugDecoyFollowerInterface {
 	private struct ClockNotWork {

@@ -434,7 +434,7 @@ public class CommonData
         public int defaultIncrementalOfAmmo;
 
         /// <summary>
-        /// Indexed by E_WEAPON_INTERNAL_STATES: idle, pressed, disabled, placeholder. Some entries
+        /// Indexed by E_WEAPON_BUTTON_STATE: idle, pressed, disabled, placeholder. Some entries
         /// hold string.Empty as the placeholder.
         /// </summary>
         public string[] sWeaponTextures;
@@ -475,8 +475,8 @@ public class CommonData
             _sNameItOnce = string.Empty;
             // Sized by the special-item count. Every slot is set to -1 for "no child" before the
             // grenade case fills in one slot.
-            childWeapon = new int[(int)E_SPECIAL_ITEM_NUM.E_SPECIAL_ITEM_NUM];
-            for(int i=0; i<(int)E_SPECIAL_ITEM_NUM.E_SPECIAL_ITEM_NUM; i++)
+            childWeapon = new int[(int)E_SPECIAL_ITEM.E_SPECIAL_ITEM_NUM];
+            for(int i=0; i<(int)E_SPECIAL_ITEM.E_SPECIAL_ITEM_NUM; i++)
             {
                 childWeapon[i]=-1;
             }
@@ -892,6 +892,15 @@ public class CommonData
     public static string ksMainMenuScene               = "CentipedeMainFE";
     public static string ksLevelSummaryScene           = "CentipedeLevelSummary";
     public static string ksEmptyLevelLoadingScene      = "CentipedeLevelLoadingEmpty";
+
+    /// <summary>
+    /// Scene types passed to LevelLoadFade.FadeAndLoadLevel: a level, the main menu, the level
+    /// summary, or the same level again.
+    /// </summary>
+    public const int kiSceneTypeNormalLevel            = 0;
+    public const int kiSceneTypeMainMenu               = 1;
+    public const int kiSceneTypeEndOfLevelStatistics   = 2;
+    public const int kiSceneTypeRetrySameLevel         = 3;
 
     public static int kMushroomInitialHealth = 3;
     public static int kMushroomRehealScore   = 1;//1 times of full health will gain 1 star    
@@ -1426,7 +1435,7 @@ public class CommonData
     /// </summary>
     public static string GetWeaponTextureNameForStates(E_WEAPON_TYPES _weaponTypeid, int _states)
     {
-        if(0 <= _states && (int)E_WEAPON_INTERNAL_STATES.E_WEAPON_INTERNAL_COUNT > _states)
+        if(0 <= _states && (int)E_WEAPON_BUTTON_STATE.E_WEAPON_BUTTON_STATES_END > _states)
         {
             // The state indexes the four-entry texture array. A weapon type missing from the table
             // throws when the null entry is used.
@@ -1869,49 +1878,49 @@ public class CommonData
     {
         {E_EXTRA_STORE_ITEMS_TYPE.E_EXTRA_STORE_ITEM_FIRST, 
             new AppStoreItemInfo((int)E_EXTRA_STORE_ITEMS_TYPE.E_EXTRA_STORE_ITEM_FIRST, (int)E_IAP_TRANSACTION_TYPE.E_TRANSACTION_TYPE_XP_MULTIPIER, "com.lanlevex.centipede.expmultiply1", 
-                (int)RESOURCE_IDS.IDS_EXTRA_STORE_ITEM_FIRST, 
-                (int)RESOURCE_IDS.IDS_EXTRA_STORE_ITEM_FIRST_DESC, 1.99f, 0, "FE/xp_potion")
+                (int)RESOURCE_IDS.IDS_CONSUMABLE_EXP_POTION_TITLE, 
+                (int)RESOURCE_IDS.IDS_CONSUMABLE_EXP_POTION, 1.99f, 0, "FE/xp_potion")
         },
         {E_EXTRA_STORE_ITEMS_TYPE.E_EXTRA_STORE_ITEM_COIN_MULTIPLIER, 
             new AppStoreItemInfo((int)E_EXTRA_STORE_ITEMS_TYPE.E_EXTRA_STORE_ITEM_COIN_MULTIPLIER, (int)E_IAP_TRANSACTION_TYPE.E_TRANSACTION_TYPE_COIN_MULTIPIER, "com.lanlevex.centipede.goldcoinmultiply1", 
-                (int)RESOURCE_IDS.IDS_EXTRA_STORE_ITEM_COIN_MULTIPLIER, 
-                (int)RESOURCE_IDS.IDS_EXTRA_STORE_ITEM_COIN_MULTIPLIER_DESC, 1.99f, 0, "FE/xp_coin")
+                (int)RESOURCE_IDS.IDS_CONSUMABLE_COIN_POTION_TITLE, 
+                (int)RESOURCE_IDS.IDS_CONSUMABLE_COIN_POTION, 1.99f, 0, "FE/xp_coin")
         },
 
         {E_EXTRA_STORE_ITEMS_TYPE.E_EXTRA_STORE_ITEM_CENTIGLYPH_PACK_1, 
             new AppStoreItemInfo((int)E_EXTRA_STORE_ITEMS_TYPE.E_EXTRA_STORE_ITEM_CENTIGLYPH_PACK_1, (int)E_IAP_TRANSACTION_TYPE.E_TRANSACTION_TYPE_MONEYPACK, "com.lanlevex.centipede.goldcoinpack1", 
-                (int)RESOURCE_IDS.IDS_CENTIGLYPH_PACK_1, 
-                (int)RESOURCE_IDS.IDS_CENTIGLYPH_PACK_1_DESC, 0.99f, 2000, "FE/CentiglyphsPack1")
+                (int)RESOURCE_IDS.IDS_CONSUMABLE_MONEYPACK_1_TITLE, 
+                (int)RESOURCE_IDS.IDS_CONSUMABLE_MONEYPACK_1, 0.99f, 2000, "FE/CentiglyphsPack1")
         },
         {E_EXTRA_STORE_ITEMS_TYPE.E_EXTRA_STORE_ITEM_CENTIGLYPH_PACK_2, 
             new AppStoreItemInfo((int)E_EXTRA_STORE_ITEMS_TYPE.E_EXTRA_STORE_ITEM_CENTIGLYPH_PACK_2, (int)E_IAP_TRANSACTION_TYPE.E_TRANSACTION_TYPE_MONEYPACK, "com.lanlevex.centipede.goldcoinpack2", 
-                (int)RESOURCE_IDS.IDS_CENTIGLYPH_PACK_2, 
-                (int)RESOURCE_IDS.IDS_CENTIGLYPH_PACK_2_DESC, 1.99f, 5000, "FE/CentiglyphsPack2")
+                (int)RESOURCE_IDS.IDS_CONSUMABLE_MONEYPACK_2_TITLE, 
+                (int)RESOURCE_IDS.IDS_CONSUMABLE_MONEYPACK_2, 1.99f, 5000, "FE/CentiglyphsPack2")
         },
         {E_EXTRA_STORE_ITEMS_TYPE.E_EXTRA_STORE_ITEM_CENTIGLYPH_PACK_3, 
             new AppStoreItemInfo((int)E_EXTRA_STORE_ITEMS_TYPE.E_EXTRA_STORE_ITEM_CENTIGLYPH_PACK_3, (int)E_IAP_TRANSACTION_TYPE.E_TRANSACTION_TYPE_MONEYPACK, "com.lanlevex.centipede.goldcoinpack3", 
-                (int)RESOURCE_IDS.IDS_CENTIGLYPH_PACK_3, 
-                (int)RESOURCE_IDS.IDS_CENTIGLYPH_PACK_3_DESC, 4.99f, 15000, "FE/CentiglyphsPack3")
+                (int)RESOURCE_IDS.IDS_CONSUMABLE_MONEYPACK_3_TITLE, 
+                (int)RESOURCE_IDS.IDS_CONSUMABLE_MONEYPACK_3, 4.99f, 15000, "FE/CentiglyphsPack3")
         },
         {E_EXTRA_STORE_ITEMS_TYPE.E_EXTRA_STORE_ITEM_CENTIGLYPH_PACK_4, 
             new AppStoreItemInfo((int)E_EXTRA_STORE_ITEMS_TYPE.E_EXTRA_STORE_ITEM_CENTIGLYPH_PACK_4, (int)E_IAP_TRANSACTION_TYPE.E_TRANSACTION_TYPE_MONEYPACK, "com.lanlevex.centipede.goldcoinpack4", 
-                (int)RESOURCE_IDS.IDS_CENTIGLYPH_PACK_4, 
-                (int)RESOURCE_IDS.IDS_CENTIGLYPH_PACK_4_DESC, 9.99f, 40000, "FE/CentiglyphsPack4")
+                (int)RESOURCE_IDS.IDS_CONSUMABLE_MONEYPACK_4_TITLE, 
+                (int)RESOURCE_IDS.IDS_CONSUMABLE_MONEYPACK_4, 9.99f, 40000, "FE/CentiglyphsPack4")
         },
         {E_EXTRA_STORE_ITEMS_TYPE.E_EXTRA_STORE_ITEM_CENTIGLYPH_PACK_5, 
             new AppStoreItemInfo((int)E_EXTRA_STORE_ITEMS_TYPE.E_EXTRA_STORE_ITEM_CENTIGLYPH_PACK_5, (int)E_IAP_TRANSACTION_TYPE.E_TRANSACTION_TYPE_MONEYPACK, "com.lanlevex.centipede.goldcoinpack5", 
-                (int)RESOURCE_IDS.IDS_CENTIGLYPH_PACK_5, 
-                (int)RESOURCE_IDS.IDS_CENTIGLYPH_PACK_5_DESC, 14.99f, 80000, "FE/CentiglyphsPack5")
+                (int)RESOURCE_IDS.IDS_CONSUMABLE_MONEYPACK_5_TITLE, 
+                (int)RESOURCE_IDS.IDS_CONSUMABLE_MONEYPACK_5, 14.99f, 80000, "FE/CentiglyphsPack5")
         },
         {E_EXTRA_STORE_ITEMS_TYPE.E_EXTRA_STORE_ITEM_CENTIGLYPH_PACK_6, 
             new AppStoreItemInfo((int)E_EXTRA_STORE_ITEMS_TYPE.E_EXTRA_STORE_ITEM_CENTIGLYPH_PACK_6, (int)E_IAP_TRANSACTION_TYPE.E_TRANSACTION_TYPE_MONEYPACK, "com.lanlevex.centipede.goldcoinpack6", 
-                (int)RESOURCE_IDS.IDS_CENTIGLYPH_PACK_6, 
-                (int)RESOURCE_IDS.IDS_CENTIGLYPH_PACK_6_DESC, 29.99f, 200000, "FE/CentiglyphsPack6")
+                (int)RESOURCE_IDS.IDS_CONSUMABLE_MONEYPACK_6_TITLE, 
+                (int)RESOURCE_IDS.IDS_CONSUMABLE_MONEYPACK_6, 29.99f, 200000, "FE/CentiglyphsPack6")
         },
         {E_EXTRA_STORE_ITEMS_TYPE.E_EXTRA_STORE_ITEM_CENTIGLYPH_PACK_7, 
             new AppStoreItemInfo((int)E_EXTRA_STORE_ITEMS_TYPE.E_EXTRA_STORE_ITEM_CENTIGLYPH_PACK_7, (int)E_IAP_TRANSACTION_TYPE.E_TRANSACTION_TYPE_MONEYPACK, "com.lanlevex.centipede.goldcoinpack7", 
-                (int)RESOURCE_IDS.IDS_CENTIGLYPH_PACK_7, 
-                (int)RESOURCE_IDS.IDS_CENTIGLYPH_PACK_7_DESC, 99.99f, 750000, "FE/CentiglyphsPack7")
+                (int)RESOURCE_IDS.IDS_CONSUMABLE_MONEYPACK_7_TITLE, 
+                (int)RESOURCE_IDS.IDS_CONSUMABLE_MONEYPACK_7, 99.99f, 750000, "FE/CentiglyphsPack7")
         },
     };
 
@@ -1930,8 +1939,8 @@ public class CommonData
             }
         }
         return new AppStoreItemInfo(-1, 0, string.Empty,
-                                    (int)RESOURCE_IDS.IDS_DEFAULT_END_LEVEL_BUTTON_BACK_TO_FE, 
-                                    (int)RESOURCE_IDS.IDS_DEFAULT_GOBACK_RIGHTNOW_BUTTON, 
+                                    (int)RESOURCE_IDS.IDS_BACK, 
+                                    (int)RESOURCE_IDS.IDS_BACK, 
                                     0.0f, 0, 
                                     string.Empty);
     }
@@ -2038,6 +2047,34 @@ public class CommonData
             }
         }
         private E_IAP_TRANSACTION_TYPE _meType;
+
+        /// <summary>
+        /// Makes the handler for the transaction type of the kAppStopItems product with this
+        /// identifier; null when no product has it.
+        /// </summary>
+        public static AppStoreItemInfoHandler GetHandler(string productId)
+        {
+            foreach(E_EXTRA_STORE_ITEMS_TYPE tItemType in kAppStopItems.Keys)
+            {
+                AppStoreItemInfo tIter = (AppStoreItemInfo)kAppStopItems[tItemType];
+                if(tIter.msIdentifier != productId)
+                {
+                    continue;
+                }
+                switch(tIter.meTransactionType)
+                {
+                    case E_IAP_TRANSACTION_TYPE.E_TRANSACTION_TYPE_MONEYPACK:
+                        return new IAP_MoneyPackHandler();
+                    case E_IAP_TRANSACTION_TYPE.E_TRANSACTION_TYPE_ADS_FREE:
+                        return new IAP_AdsFreeHandler();
+                    case E_IAP_TRANSACTION_TYPE.E_TRANSACTION_TYPE_XP_MULTIPIER:
+                        return new IAP_XPMultiplierHandler();
+                    case E_IAP_TRANSACTION_TYPE.E_TRANSACTION_TYPE_COIN_MULTIPIER:
+                        return new IAP_CoinMultiplierHandler();
+                }
+            }
+            return null;
+        }
     }
 
     /// <summary>

@@ -324,81 +324,81 @@ public class CreditsScreenController : UILayer, ILevelEndedScreen
         // interval after the previous one.
         float lfAnimationStartTime = Time.time;
         
-        mAnimationManager.AddNewAnimation(mSlide1ImageWidget, lStartCoOrds, lEndCoOrds, (int)ImageFadeInFadeOutWidget.IMAGE_WIDGET_STATES.FADE_IN, lfAnimationStartTime, lfTimeInterval);
+        mAnimationManager.AddNewAnimation(mSlide1ImageWidget, lStartCoOrds, lEndCoOrds, (int)E_ANIMATION_STYLES.E_FADE_IN, lfAnimationStartTime, lfTimeInterval);
 
         lfAnimationStartTime += lfTimeInterval;
 
-        mAnimationManager.AddNewAnimation(mSlide1ImageWidget, lStartCoOrds, lEndCoOrds, (int)ImageFadeInFadeOutWidget.IMAGE_WIDGET_STATES.FADE_OUT, lfAnimationStartTime, lfTimeInterval);
+        mAnimationManager.AddNewAnimation(mSlide1ImageWidget, lStartCoOrds, lEndCoOrds, (int)E_ANIMATION_STYLES.E_FADE_OUT, lfAnimationStartTime, lfTimeInterval);
 
         lfAnimationStartTime += lfTimeInterval;
 
-        mAnimationManager.AddNewAnimation(mCreditTextBox1, lStartCoOrds, lEndCoOrds, (int)ImageFadeInFadeOutWidget.IMAGE_WIDGET_STATES.FADE_IN, lfAnimationStartTime, lfTimeInterval);
+        mAnimationManager.AddNewAnimation(mCreditTextBox1, lStartCoOrds, lEndCoOrds, (int)E_ANIMATION_STYLES.E_FADE_IN, lfAnimationStartTime, lfTimeInterval);
 
         lfAnimationStartTime += lfTimeInterval;
 
-        mAnimationManager.AddNewAnimation(mCreditTextBox1, lStartCoOrds, lEndCoOrds, (int)ImageFadeInFadeOutWidget.IMAGE_WIDGET_STATES.FADE_OUT, lfAnimationStartTime, lfTimeInterval);
+        mAnimationManager.AddNewAnimation(mCreditTextBox1, lStartCoOrds, lEndCoOrds, (int)E_ANIMATION_STYLES.E_FADE_OUT, lfAnimationStartTime, lfTimeInterval);
 
         lfAnimationStartTime += lfTimeInterval;
 
-        mAnimationManager.AddNewAnimation(mSlide2ImageWidget, lStartCoOrds, lEndCoOrds, (int)ImageFadeInFadeOutWidget.IMAGE_WIDGET_STATES.FADE_IN, lfAnimationStartTime, lfTimeInterval);
+        mAnimationManager.AddNewAnimation(mSlide2ImageWidget, lStartCoOrds, lEndCoOrds, (int)E_ANIMATION_STYLES.E_FADE_IN, lfAnimationStartTime, lfTimeInterval);
 
         lfAnimationStartTime += lfTimeInterval;
 
-        mAnimationManager.AddNewAnimation(mSlide2ImageWidget, lStartCoOrds, lEndCoOrds, (int)ImageFadeInFadeOutWidget.IMAGE_WIDGET_STATES.FADE_OUT, lfAnimationStartTime, lfTimeInterval);
+        mAnimationManager.AddNewAnimation(mSlide2ImageWidget, lStartCoOrds, lEndCoOrds, (int)E_ANIMATION_STYLES.E_FADE_OUT, lfAnimationStartTime, lfTimeInterval);
 
         lfAnimationStartTime += lfTimeInterval;
 
-        mAnimationManager.AddNewAnimation(mCreditTextBox2, lStartCoOrds, lEndCoOrds, (int)ImageFadeInFadeOutWidget.IMAGE_WIDGET_STATES.FADE_IN, lfAnimationStartTime, lfTimeInterval);
+        mAnimationManager.AddNewAnimation(mCreditTextBox2, lStartCoOrds, lEndCoOrds, (int)E_ANIMATION_STYLES.E_FADE_IN, lfAnimationStartTime, lfTimeInterval);
 
         lfAnimationStartTime += lfTimeInterval;
 
-        mAnimationManager.AddNewAnimation(mCreditTextBox2, lStartCoOrds, lEndCoOrds, (int)ImageFadeInFadeOutWidget.IMAGE_WIDGET_STATES.FADE_OUT, lfAnimationStartTime, lfTimeInterval);
+        mAnimationManager.AddNewAnimation(mCreditTextBox2, lStartCoOrds, lEndCoOrds, (int)E_ANIMATION_STYLES.E_FADE_OUT, lfAnimationStartTime, lfTimeInterval);
 
         lfAnimationStartTime += lfTimeInterval;
 
-        mAnimationManager.AddNewAnimation(mSlide3ImageWidget, lStartCoOrds, lEndCoOrds, (int)ImageFadeInFadeOutWidget.IMAGE_WIDGET_STATES.FADE_IN, lfAnimationStartTime, lfTimeInterval);
+        mAnimationManager.AddNewAnimation(mSlide3ImageWidget, lStartCoOrds, lEndCoOrds, (int)E_ANIMATION_STYLES.E_FADE_IN, lfAnimationStartTime, lfTimeInterval);
 
         lfAnimationStartTime += lfTimeInterval;
 
-        mAnimationManager.AddNewAnimation(mSlide3ImageWidget, lStartCoOrds, lEndCoOrds, (int)ImageFadeInFadeOutWidget.IMAGE_WIDGET_STATES.FADE_OUT, lfAnimationStartTime, lfTimeInterval);
+        mAnimationManager.AddNewAnimation(mSlide3ImageWidget, lStartCoOrds, lEndCoOrds, (int)E_ANIMATION_STYLES.E_FADE_OUT, lfAnimationStartTime, lfTimeInterval);
 
         lfAnimationStartTime += lfTimeInterval;
 
-        mAnimationManager.AddNewAnimation(mCreditTextBox3, lStartCoOrds, lEndCoOrds, (int)ImageFadeInFadeOutWidget.IMAGE_WIDGET_STATES.FADE_IN, lfAnimationStartTime, lfTimeInterval);
+        mAnimationManager.AddNewAnimation(mCreditTextBox3, lStartCoOrds, lEndCoOrds, (int)E_ANIMATION_STYLES.E_FADE_IN, lfAnimationStartTime, lfTimeInterval);
 
         lfAnimationStartTime += lfTimeInterval;
 
-        mAnimationManager.AddNewAnimation(mCreditTextBox3, lStartCoOrds, lEndCoOrds, (int)ImageFadeInFadeOutWidget.IMAGE_WIDGET_STATES.FADE_OUT, lfAnimationStartTime, lfTimeInterval);
+        mAnimationManager.AddNewAnimation(mCreditTextBox3, lStartCoOrds, lEndCoOrds, (int)E_ANIMATION_STYLES.E_FADE_OUT, lfAnimationStartTime, lfTimeInterval);
 
         lfAnimationStartTime += lfTimeInterval;
 
-        mAnimationManager.AddNewAnimation(mSlide4ImageWidget, lStartCoOrds, lEndCoOrds, (int)ImageFadeInFadeOutWidget.IMAGE_WIDGET_STATES.FADE_IN, lfAnimationStartTime, lfTimeInterval);
+        mAnimationManager.AddNewAnimation(mSlide4ImageWidget, lStartCoOrds, lEndCoOrds, (int)E_ANIMATION_STYLES.E_FADE_IN, lfAnimationStartTime, lfTimeInterval);
 
         lfAnimationStartTime += lfTimeInterval;
 
-        mAnimationManager.AddNewAnimation(mSlide4ImageWidget, lStartCoOrds, lEndCoOrds, (int)ImageFadeInFadeOutWidget.IMAGE_WIDGET_STATES.FADE_OUT, lfAnimationStartTime, lfTimeInterval);
+        mAnimationManager.AddNewAnimation(mSlide4ImageWidget, lStartCoOrds, lEndCoOrds, (int)E_ANIMATION_STYLES.E_FADE_OUT, lfAnimationStartTime, lfTimeInterval);
 
         lfAnimationStartTime += lfTimeInterval;
 
-        mAnimationManager.AddNewAnimation(mSlide5ImageWidget, lStartCoOrds, lEndCoOrds, (int)ImageFadeInFadeOutWidget.IMAGE_WIDGET_STATES.FADE_IN, lfAnimationStartTime, lfTimeInterval);
+        mAnimationManager.AddNewAnimation(mSlide5ImageWidget, lStartCoOrds, lEndCoOrds, (int)E_ANIMATION_STYLES.E_FADE_IN, lfAnimationStartTime, lfTimeInterval);
 
         lfAnimationStartTime += lfTimeInterval;
 
-        mAnimationManager.AddNewAnimation(mSlide5ImageWidget, lStartCoOrds, lEndCoOrds, (int)ImageFadeInFadeOutWidget.IMAGE_WIDGET_STATES.FADE_OUT, lfAnimationStartTime, lfTimeInterval);
+        mAnimationManager.AddNewAnimation(mSlide5ImageWidget, lStartCoOrds, lEndCoOrds, (int)E_ANIMATION_STYLES.E_FADE_OUT, lfAnimationStartTime, lfTimeInterval);
 
         lfAnimationStartTime += lfTimeInterval;
 
-        mAnimationManager.AddNewAnimation(mSlide6ImageWidget, lStartCoOrds, lEndCoOrds, (int)ImageFadeInFadeOutWidget.IMAGE_WIDGET_STATES.FADE_IN, lfAnimationStartTime, lfTimeInterval);
+        mAnimationManager.AddNewAnimation(mSlide6ImageWidget, lStartCoOrds, lEndCoOrds, (int)E_ANIMATION_STYLES.E_FADE_IN, lfAnimationStartTime, lfTimeInterval);
 
         lfAnimationStartTime += lfTimeInterval;
 
-        mAnimationManager.AddNewAnimation(mSlide6ImageWidget, lStartCoOrds, lEndCoOrds, (int)ImageFadeInFadeOutWidget.IMAGE_WIDGET_STATES.FADE_OUT, lfAnimationStartTime, lfTimeInterval);
+        mAnimationManager.AddNewAnimation(mSlide6ImageWidget, lStartCoOrds, lEndCoOrds, (int)E_ANIMATION_STYLES.E_FADE_OUT, lfAnimationStartTime, lfTimeInterval);
 
         lfAnimationStartTime += lfTimeInterval;
 
         // The last of 19 queued steps starts 18 × 2 = 36 after the first. It has no fade-out, so
         // slide 7 stays visible, and the 40 limit allows for it.
-        mAnimationManager.AddNewAnimation(mSlide7ImageWidget, lStartCoOrds, lEndCoOrds, (int)ImageFadeInFadeOutWidget.IMAGE_WIDGET_STATES.FADE_IN, lfAnimationStartTime, lfTimeInterval);
+        mAnimationManager.AddNewAnimation(mSlide7ImageWidget, lStartCoOrds, lEndCoOrds, (int)E_ANIMATION_STYLES.E_FADE_IN, lfAnimationStartTime, lfTimeInterval);
     }
 
     void InitStopCreditsAnimation()

@@ -5,6 +5,20 @@ using UnityEngine;
 /// </summary>
 public class CreditsScreenStateManager {
 		
+	/// <summary>
+	/// The credits steps, in the order CreditsScreenController runs them. They start at 1, so the
+	/// initial state 0 is none of them.
+	/// </summary>
+	public enum E_CREDITS_SCREEN_STATES
+	{
+		DROP_CURTAINS = 1,
+		PROCESS_DROP_CURTAINS,
+		SHOW_CROWD,
+		PROCESS_SLIDE_OPEN_CURTAINS,
+		FADE_IN_IMAGE_SLIDES,
+		STOP_CREDITS_ANIMATION,
+	}
+
 	private int mState;
 	private int mPreviousSate;
 	

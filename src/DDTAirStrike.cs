@@ -35,8 +35,8 @@ public class DDTAirStrike : BaseWeapon {
 		// zero.
 		mLife =15f;
 		
-		mRadiusOfBombEffect = CommonData.TILE_SIZE*1f;
-		mDistanceIntervalBetweenBombDrops = CommonData.TILE_SIZE*0.5f;
+		mRadiusOfBombEffect = Environment.gridBlkSize*1f;
+		mDistanceIntervalBetweenBombDrops = Environment.gridBlkSize*0.5f;
 		
 		Quaternion mTempQuaternion = Quaternion.Euler(90,45,0);
 		// Starts at row 1 and ends at the last row of the middle column; the flight length is the
@@ -115,7 +115,7 @@ public class DDTAirStrike : BaseWeapon {
 			
 			if(col != null)
 			{
-				if(col.tag == CommonData.ENTITY_TAGS[(int)E_ENTITY_TAGS.E_ENTITY_TAGS_MUSHROOM])
+				if(col.tag == CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_MUSHROOM])
 				{
 					Vector3 mushPos = col.gameObject.transform.position;
 					
@@ -124,13 +124,13 @@ public class DDTAirStrike : BaseWeapon {
 					if(mushBehav.isDead())
 						MushroomBehavior.killMushroom(col.gameObject,false) ;
 				}
-				else if(col.tag == CommonData.ENTITY_TAGS[(int)E_ENTITY_TAGS.E_ENTITY_TAGS_BUG])
+				else if(col.tag == CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_ENEMY])
 				{
 					
 					Vector3 mushPos = col.gameObject.transform.position;
 					BugsBehavior.killBug(col.gameObject,false) ;
 				}//^-- collision with BUG ------<
-				else if( col.tag == CommonData.ENTITY_TAGS[(int)E_ENTITY_TAGS.E_ENTITY_TAGS_CENTIPEDE])
+				else if( col.tag == CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_CENTIPEDE])
 				{ Vector3 mushPos = col.gameObject.transform.position;
 					MoveControl.killCentipedeSegment( col.gameObject , false ) ;
 				}//-----> end of collision with CENTIPEDE SEGMENT checks
@@ -148,19 +148,19 @@ public class DDTAirStrike : BaseWeapon {
 			{
 				// On this side mushrooms are killed outright, where the left side only lowers
 				// their health.
-				if(col.tag == CommonData.ENTITY_TAGS[(int)E_ENTITY_TAGS.E_ENTITY_TAGS_MUSHROOM])
+				if(col.tag == CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_MUSHROOM])
 				{
 					Vector3 mushPos = col.gameObject.transform.position;
 					
 					MushroomBehavior.killMushroom(col.gameObject, false) ;
 				}
-				else if(col.tag == CommonData.ENTITY_TAGS[(int)E_ENTITY_TAGS.E_ENTITY_TAGS_BUG])
+				else if(col.tag == CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_ENEMY])
 				{
 					
 					Vector3 mushPos = col.gameObject.transform.position;
 					BugsBehavior.killBug(col.gameObject,false) ;
 				}//^-- collision with BUG ------<
-				else if( col.tag == CommonData.ENTITY_TAGS[(int)E_ENTITY_TAGS.E_ENTITY_TAGS_CENTIPEDE])
+				else if( col.tag == CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_CENTIPEDE])
 				{ Vector3 mushPos = col.gameObject.transform.position;
 					MoveControl.killCentipedeSegment( col.gameObject , false ) ;
 				}//-----> end of collision with CENTIPEDE SEGMENT checks

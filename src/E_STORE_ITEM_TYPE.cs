@@ -6,4 +6,8 @@ public enum E_STORE_ITEM_TYPE
 	E_STORE_ITEM_REGULAR_WEAPON		= 0,
 	E_STORE_ITEM_APPSTORE_ITEM		= 1,
 	E_STORE_ITEM_TYPE_COUNT			= 2,
+	/// <summary>
+	/// A small item, which can be dragged from the store onto a slot. The store builds none.
+	/// </summary>
+	ITEM_SMALL_ITEM,
 }

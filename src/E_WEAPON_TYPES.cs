@@ -29,7 +29,16 @@ public enum E_WEAPON_TYPES
 	/// <summary>
 	/// Number of weapon kinds (0 to 20) used as an array bound.
 	/// </summary>
-	E_WEAPON_TOTALMAX = 21
+	E_WEAPON_TOTALMAX = 21,
+	/// <summary>
+	/// Older weapon names, numbered past the weapon kinds: no weapon has their ids, so the save
+	/// owns none of them and the ladybug layer shows none.
+	/// </summary>
+	E_CARROT_WEAPON,
+	E_PEASHOOTER_WEAPON,
+	E_WT_TRIPLE,
+	E_WT_SHOTGUNL,
+	E_WT_BOTTLELAUNCHER,
 }
 
 /// <summary>

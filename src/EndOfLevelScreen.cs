@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
-using OpenFeint;
 using System.Collections;
-using TwitterAPI;
 
 	public class EndOfLevelScreen : UILayer , ILevelEndedScreen
 	{
@@ -1114,10 +1112,10 @@ using TwitterAPI;
 				HandelEndofGameByType();
             }
 			
-		   // Fills the out parameters each frame. They are not used further in this method.
+		   // Fills the ref parameters each frame. They are not used further in this method.
 		   storeButtonPosition.x = 384f - buttonSize * 2f;
 		   int nextLevelType = -1, nextSubLevelType = -1;
-		   LevelMetaData.getNextEnvironment( CommonData.skEndLevelStatistics.miCurrentLevel, CommonData.skEndLevelStatistics.miCurrentEnvId, out nextLevelType, out nextSubLevelType);
+		   LevelMetaData.getNextEnvironment( CommonData.skEndLevelStatistics.miCurrentLevel, CommonData.skEndLevelStatistics.miCurrentEnvId, ref nextLevelType, ref nextSubLevelType);
 		   // Android Back (Escape) acts like Level Select. If an exit was already chosen, the
 		   // handler runs again with that earlier choice rather than switching to level select.
 		   if(RenderButtonWithAlpha(ENDING_STATE.ENDING_STATE_LEVEL_SHOWING_BUTTONS, storeButtonPosition, STR_LEVEL_SELECT) ||
@@ -1320,7 +1318,7 @@ using TwitterAPI;
             PlatformUtility.GUI_NonGraphicalDrawTexture(
                 _rect, _backgroundTexture);
 
-			bReturn = PlatformUtility.GUI_Button(TextAnchor.MiddleLeft, 
+			bReturn = PlatformUtility.GUI_Button(
 		                  new Rect(_rect.x + _rect.width * kPostButtonWidthOnPanel,
 		                    	   _rect.y, 
 					               (1f - kPostButtonWidthOnPanel) * _rect.width, 
@@ -1396,7 +1394,7 @@ using TwitterAPI;
 		
 	    if ( IsEnabled() )
 	    {		    
-			bReturn = PlatformUtility.GUI_Button(TextAnchor.MiddleLeft, 
+			bReturn = PlatformUtility.GUI_Button(
 		                  _rect, sText, mrefPauseButtonStyle);
 			if (bReturn)
 			{

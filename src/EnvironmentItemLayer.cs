@@ -1,5 +1,4 @@
 using System;
-using UUhlLoader;
 using UnityEngine;
 
 /// <summary>

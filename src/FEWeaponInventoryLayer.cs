@@ -168,7 +168,7 @@ public class FEWeaponInventoryLayer : UIScreen
 		TouchEventManager.GetInstance().AddObserver(weaponListLayer);
 		weaponListLayer.registerAllItems();
 		// Quick-use slots take touches only once the game is in the inventory detail state.
-		if(StateManager.GetInstance().GetCurrentState() == (int)GameState.GameState_InventoryDetail)
+		if(StateManager.GetInstance().GetCurrentState() == (int)E_UI_STATES.E_STATE_WEAPON_INVENTORY_SCREEN)
 		{
 			inventoryLayer.registerAllItems();
 		}
@@ -354,11 +354,11 @@ public class FEWeaponInventoryLayer : UIScreen
 		// return to it.
 		if (_tpCurrent.y < tpStart.y)
 		{
-			if (StateManager.GetInstance().GetCurrentState() != (int)GameState.GameState_InventoryDetail)
+			if (StateManager.GetInstance().GetCurrentState() != (int)E_UI_STATES.E_STATE_WEAPON_INVENTORY_SCREEN)
 			{
 				AudioManager.Instance.PlayEffect("ScreenInventory");
 				miOldState = StateManager.GetInstance().GetCurrentState();
-				StateManager.GetInstance().SetNextState((int)GameState.GameState_InventoryDetail);
+				StateManager.GetInstance().SetNextState((int)E_UI_STATES.E_STATE_WEAPON_INVENTORY_SCREEN);
 			}
 		}
 	}
@@ -500,7 +500,7 @@ public class FEWeaponInventoryLayer : UIScreen
 				mbInTransmit = false;
 				// Closing restores the saved state only if this panel caused the switch into
 				// inventory detail (miOldState set). Any other arrival registers the items.
-				if (mfTargetOffset == kInitialOffset && miOldState >= 0 && StateManager.GetInstance().GetCurrentState() == (int)GameState.GameState_InventoryDetail)
+				if (mfTargetOffset == kInitialOffset && miOldState >= 0 && StateManager.GetInstance().GetCurrentState() == (int)E_UI_STATES.E_STATE_WEAPON_INVENTORY_SCREEN)
 				{
 					if (FEWeaponInventoryClose != null)
 						FEWeaponInventoryClose(this, new EventArgs());
@@ -513,7 +513,7 @@ public class FEWeaponInventoryLayer : UIScreen
 				}
 			}
 		}
-		else if (StateManager.GetInstance().GetCurrentState() == (int)GameState.GameState_InventoryDetail)
+		else if (StateManager.GetInstance().GetCurrentState() == (int)E_UI_STATES.E_STATE_WEAPON_INVENTORY_SCREEN)
 		{
 			weaponListLayer.OnProcess();
 		}

@@ -1167,7 +1167,7 @@ public class GameLogic : MonoBehaviour, EventListener
 
         // Bug types in the enum range come from the inactive pool first; a new object is
         // instantiated only when the pool has nothing for that type or the type is out of range.
-        if (type >= E_BUG_TYPE.E_BUG_TYPE_START && type <= E_BUG_TYPE.E_BUG_TYPE_END)
+        if (type >= E_BUG_TYPE.BUG_TYPE_START && type <= E_BUG_TYPE.BUG_LAST_BUG_TYPE)
         {
             newObject = BugsBehavior.getInactiveBugFromPool(type);
         }

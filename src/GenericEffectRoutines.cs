@@ -408,11 +408,11 @@ public class GenericEffectRoutines : MonoBehaviour
 					}
 					else if (aMoveController.isBody())
 					{
-						GameLogic.sGnomeController.AddScoreToPlayer((int)E_BUG_TYPE.BUG_CENTIPEDE_BODY, apos);
+						GameLogic.sGnomeController.AddScoreToPlayer((int)E_BUG_TYPE.BUG_CENTIPEDE, apos);
 					}
 					else if (aMoveController.isTail())
 					{
-						GameLogic.sGnomeController.AddScoreToPlayer((int)E_BUG_TYPE.BUG_CENTIPEDE_BODY, apos);
+						GameLogic.sGnomeController.AddScoreToPlayer((int)E_BUG_TYPE.BUG_CENTIPEDE, apos);
 					}
 				}
                 

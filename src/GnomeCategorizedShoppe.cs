@@ -220,7 +220,7 @@ public class GnomeCategorizedShoppe : UIHorizontalScrollLayer, EventListener
             // Without billing support, no store items are created and the strip has zero pages.
             if (AndroidMarketBillingWrapper.CanMakePayments())
             {
-                for (E_EXTRA_STORE_ITEMS_TYPE i = E_EXTRA_STORE_ITEMS_TYPE.E_EXTRA_STORE_ITEM_FIRST; i <= E_EXTRA_STORE_ITEMS_TYPE.E_EXTRA_STORE_ITEMS_MONEY_6; i++)
+                for (E_EXTRA_STORE_ITEMS_TYPE i = E_EXTRA_STORE_ITEMS_TYPE.E_EXTRA_STORE_ITEM_FIRST; i <= E_EXTRA_STORE_ITEMS_TYPE.E_EXTRA_STORE_ITEM_CENTIGLYPH_PACK_6; i++)
                 {
                     E_SHOP_CATEGORIES _frmCat = ShopCategory.I.GetCategory(i);
                     if (_frmCat != meCategories)
@@ -405,7 +405,7 @@ public class GnomeCategorizedShoppe : UIHorizontalScrollLayer, EventListener
             _mrRect3.y += _mrRect3.height;
             _mrRect3.height = 1024 - _mrRect3.y;
 
-            PlatformUtility.GUI_DrawAtlasTexture(E_ATLAS_TYPES.E_ATLAS_FE, _mrRect3, (int)FEInventoryAtlasElements.E_FE_ATLAS_ELEMENT_STORE_BG_MID);
+            PlatformUtility.GUI_DrawAtlasTexture(E_ATLAS_TYPES.E_ATLAS_FE, _mrRect3, (int)FE_AtlasTEXTURES_IDS.IDT_STORE_BOTTOM_GRADIENT);
         }
     }
 

@@ -339,7 +339,7 @@ public class GnomeInventoryWeaponListLayer : UIHorizontalScrollLayer
 		OnPageChanged += lScrollIndicator.OnPageChanges;
 		
 		mrLeftArrowRect = new Rect(kArrowToBoardEdge, mRect.y + (mRect.height - kSlotStartY)/2, 22 , kSlotStartY);
-		mrRightArrowRect = new Rect(kUIScreenWidth - kArrowToBoardEdge - 22, mRect.y + (mRect.height - kSlotStartY)/2, 22, kSlotStartY);
+		mrRightArrowRect = new Rect(PlatformUtility.cREF_SCREEN_WIDTH - kArrowToBoardEdge - 22, mRect.y + (mRect.height - kSlotStartY)/2, 22, kSlotStartY);
 	}
 
 	public override void Disable()

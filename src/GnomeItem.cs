@@ -1,4 +1,3 @@
-using UUhlLoader;
 using UnityEngine;
 
 /// <summary>

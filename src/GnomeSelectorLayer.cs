@@ -1,5 +1,4 @@
 using System.Collections;
-using UUhlLoader;
 using UnityEngine;
 using System.Text;
 

@@ -86,7 +86,7 @@ public class ScrollIndicator : UILayer
 		width = miTotalPages * kIndicatorSize + (miTotalPages-1) * kGapBetweenDots;
 		// Rebuilding mRect here drops any x set in the constructor, so a later page-count change
 		// re-centres the row.
-		mRect = new Rect((PlatformUtility.kScreenWidth - width)/2, yPos, width, kIndicatorSize);
+		mRect = new Rect((PlatformUtility.cREF_SCREEN_WIDTH - width)/2, yPos, width, kIndicatorSize);
 	}
 	
 	#region UILayer
@@ -100,9 +100,9 @@ public class ScrollIndicator : UILayer
 			tmpRect.y = (yPos + v2Offset.y);
 			
 			if(i == miCurrentPage-1)
-				PlatformUtility.GUI_DrawAtlasTexture(E_ATLAS_TYPES.E_ATLAS_FE, tmpRect, (int)E_ATLAS_FE_COOR.E_FULL_DOT_COOR);	//Current Page
+				PlatformUtility.GUI_DrawAtlasTexture(E_ATLAS_TYPES.E_ATLAS_FE, tmpRect, (int)FE_AtlasTEXTURES_IDS.IDT_SCROLL_FULL);	//Current Page
 			else
-				PlatformUtility.GUI_DrawAtlasTexture(E_ATLAS_TYPES.E_ATLAS_FE, tmpRect, (int)E_ATLAS_FE_COOR.E_BLANK_DOT_COOR);	//Other Page
+				PlatformUtility.GUI_DrawAtlasTexture(E_ATLAS_TYPES.E_ATLAS_FE, tmpRect, (int)FE_AtlasTEXTURES_IDS.IDT_SCROLL_EMPTY);	//Other Page
 			// Step is dot size plus a literal 5, matching kGapBetweenDots; change both together or
 			// the dots stop lining up with the width in CalcLayerRect.
 			currentX += kIndicatorSize + 5;

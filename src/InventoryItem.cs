@@ -128,10 +128,10 @@ public class InventoryItem : UILayer
 			{
 				
 				DebugLogger.DEBUG_INFO("Slot(" + miSlotid + "): " + miCurrentWeaponItem + " - " + 0);
-				string sTextureName = CommonData.GetWeaponTextureNameForStates((E_WEAPON_TYPES)miCurrentWeaponItem, (int)E_WEAPON_IMAGE_TYPES.E_IMAGE_ON_FRONTEND);
+				string sTextureName = CommonData.GetWeaponTextureNameForStates((E_WEAPON_TYPES)miCurrentWeaponItem, (int)E_WEAPON_BUTTON_STATE.E_WEAPON_BUTTON_ON_IDLE);
 				itemTexture = PlatformUtility.ResourceLoadForPlatform(sTextureName) as Texture2D;
 				
-				sTextureName = CommonData.GetWeaponTextureNameForStates((E_WEAPON_TYPES)miCurrentWeaponItem, (int)E_WEAPON_IMAGE_TYPES.E_HIGHLIGHT_IMAGE_ON_FRONTEND);
+				sTextureName = CommonData.GetWeaponTextureNameForStates((E_WEAPON_TYPES)miCurrentWeaponItem, (int)E_WEAPON_BUTTON_STATE.E_WEAPON_BUTTON_ON_PRESS);
 				itemTextureHighlight = PlatformUtility.ResourceLoadForPlatform(sTextureName) as Texture2D;
 				
 				weaponImage = itemTexture;

@@ -232,7 +232,7 @@ public class LadyBugLayer : UILayer
 			}
 			else if ( daWeaponArray[iIteration] < (int)E_WEAPON_TYPES.E_WT_TRIPLE )
 			{
-                string sPath = CommonData.GetWeaponTextureNameForStates((E_WEAPON_TYPES)daWeaponArray[iIteration], (int)E_WEAPON_STATES.E_WS_GAME);
+                string sPath = CommonData.GetWeaponTextureNameForStates((E_WEAPON_TYPES)daWeaponArray[iIteration], (int)E_WEAPON_BUTTON_STATE.E_WEAPON_BUTTON_ON_IDLE);
                 aWeaponTexturesPath[miTotalWeapons] = sPath;
                                
 				aWeaponArray[miTotalWeapons] = daWeaponArray[iIteration];

@@ -85,7 +85,7 @@ public class LeadBoardItem : UILayer {
 	public override void OnDraw (Rect _parentRect, Vector2 v2Offset)
 	{
 		// Rows scrolled wholly off the left or right of the screen are not drawn.
-		if(aSequenceRect.x + v2Offset.x + mRect.width - 1 <= 0 || aSequenceRect.x + v2Offset.x >= PlatformUtility.kiScreenWidth){
+		if(aSequenceRect.x + v2Offset.x + mRect.width - 1 <= 0 || aSequenceRect.x + v2Offset.x >= PlatformUtility.cREF_SCREEN_WIDTH){
 			return;
 		}
 		

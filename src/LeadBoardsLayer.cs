@@ -2,14 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 
-public enum E_LeadboardsCatetory_Type
-{
-	/// <summary>
-	/// The e_ leadboards catetory_ global.
-	/// </summary>
-	E_LeadboardsCatetory_Type_GLOBAL
-}
-
 /// <summary>
 /// Leadboards layer.
 /// </summary>

@@ -81,13 +81,13 @@ public class LeadboardsSelecterLayer: UILayer {
    
 	 void Init () 
 	 {
-		 aLevelBackgroundRect = new Rect( PlatformUtility.kiScreenWidth/2 - kLevelBackgroundTextureWidth/2, mRect.y + mRect.height / 2 - kLevelBackgroundTextureHeight/2, 
+		 aLevelBackgroundRect = new Rect( PlatformUtility.cREF_SCREEN_WIDTH/2 - kLevelBackgroundTextureWidth/2, mRect.y + mRect.height / 2 - kLevelBackgroundTextureHeight/2, 
 				kLevelBackgroundTextureWidth, kLevelBackgroundTextureHeight );
 	
 			
 		// The arrow rects mirror each other: the right one is 139 = 117 + 22 from the right edge.
 		aLeftArrowRect = new Rect( 117, mRect.y + mRect.height / 2 - 15, 22, 30 );
-		aRightArrowRect = new Rect( PlatformUtility.kiScreenWidth - 139, mRect.y + mRect.height / 2 - 15, 22, 30 );
+		aRightArrowRect = new Rect( PlatformUtility.cREF_SCREEN_WIDTH - 139, mRect.y + mRect.height / 2 - 15, 22, 30 );
 	
 	 }
 

@@ -278,7 +278,7 @@ public class MercuryFlyTrap : BaseWeapon
 
         foreach (Collider lCollider in lHitColliders)
         {
-            if (lCollider != null && (lCollider.tag == CommonData.ENTITY_TAGS[E_ENTITY_GROUP.BUG]))
+            if (lCollider != null && (lCollider.tag == CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_ENEMY]))
             {
                 lGameObjectsArrayList.Add(lCollider.gameObject);
             }
@@ -290,7 +290,7 @@ public class MercuryFlyTrap : BaseWeapon
             // Assumes every collider tagged as a bug carries BugsBehavior; a missing component
             // throws here.
             BugsBehavior lBugsBehavior = lGameObject.GetComponent<BugsBehavior>();
-            T_BUGS lBugType = lBugsBehavior.BugType;
+            T_BUGS lBugType = (T_BUGS)lBugsBehavior.BugType;
 
             for (int iArrayCount = 0; iArrayCount < mArrayOfBugKillingPriorities.Count; iArrayCount++)
             {
@@ -304,7 +304,7 @@ public class MercuryFlyTrap : BaseWeapon
                     // object may be gone afterward.
                     Vector3 lGameObjectPosition = lGameObject.transform.position;
                     BugsBehavior.killBug(lGameObject, false);
-                    GameLogic.sGnomeController.AddScoreToPlayer(lBugType, lGameObjectPosition);
+                    GameLogic.sGnomeController.AddScoreToPlayer((int)lBugType, lGameObjectPosition);
                     lHasHitBugs = true;
                     break;
                 }
@@ -321,7 +321,7 @@ public class MercuryFlyTrap : BaseWeapon
         {
             foreach (Collider lCollider in lHitColliders)
             {
-                if (lCollider != null && (lCollider.tag == CommonData.ENTITY_TAGS[E_ENTITY_GROUP.CENTIPEDE]))
+                if (lCollider != null && (lCollider.tag == CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_CENTIPEDE]))
                 {
                     AchievementManager.tryAchievementMasterOfDelegation(1);
                     MoveControl lMoveControl = lCollider.gameObject.GetComponent<MoveControl>();
@@ -335,7 +335,7 @@ public class MercuryFlyTrap : BaseWeapon
                             Vector3 lGameObjectPosition = lCollider.gameObject.transform.position;
                             InitInsectEatingAnimation(lCollider.gameObject);
                             MoveControl.killCentipedeSegment(lCollider.gameObject, false);
-                            GameLogic.sGnomeController.AddScoreToPlayer(T_BUGS.CENTIPEDE_HEAD, lGameObjectPosition);
+                            GameLogic.sGnomeController.AddScoreToPlayer((int)T_BUGS.CENTIPEDE_HEAD, lGameObjectPosition);
                             break;
                         }
                         else if (lMoveControl.isBody())
@@ -343,7 +343,7 @@ public class MercuryFlyTrap : BaseWeapon
                             Vector3 lGameObjectPosition = lCollider.gameObject.transform.position;
                             InitInsectEatingAnimation(lCollider.gameObject);
                             MoveControl.killCentipedeSegment(lCollider.gameObject, false);
-                            GameLogic.sGnomeController.AddScoreToPlayer(T_BUGS.CENTIPEDE_BODY, lGameObjectPosition);
+                            GameLogic.sGnomeController.AddScoreToPlayer((int)T_BUGS.CENTIPEDE_BODY, lGameObjectPosition);
                             break;
                         }
                         else if (lMoveControl.isTail())
@@ -351,7 +351,7 @@ public class MercuryFlyTrap : BaseWeapon
                             Vector3 lGameObjectPosition = lCollider.gameObject.transform.position;
                             InitInsectEatingAnimation(lCollider.gameObject);
                             MoveControl.killCentipedeSegment(lCollider.gameObject, false);
-                            GameLogic.sGnomeController.AddScoreToPlayer(T_BUGS.CENTIPEDE_BODY, lGameObjectPosition);
+                            GameLogic.sGnomeController.AddScoreToPlayer((int)T_BUGS.CENTIPEDE_BODY, lGameObjectPosition);
                             break;
                         }
                     }

@@ -3,6 +3,7 @@ using System;
 using UnityEngine;
 
 using Random = UnityEngine.Random;
+using MoveDir = BehaviorStructs.MoveDir;
 
 public class Mosquito : BugsBehavior {
 	public GameObject LarvaPrefab;

@@ -400,14 +400,14 @@ public class MushroomBehavior : MonoBehaviour {
         newMushroom.transform.parent = planeobj.transform;
  		
         Environment.addMushroom(cordX, cordY, newMushroom);
-		newMushroom.tag = CommonData.ENTITY_TAGS[(int)CommonData.ENTITY_TAG_INDEX.TAG_MUSHROOM];
+		newMushroom.tag = CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_MUSHROOM];
 		newMushroom.layer = 10;
 		for (int i = 0; i < newMushroom.transform.childCount; i++)
 		{
 			GameObject childObj = newMushroom.transform.GetChild(i).gameObject;
 			if(childObj.name.StartsWith("m2d_"))
 			{
-				childObj.tag = CommonData.ENTITY_TAGS[(int)CommonData.ENTITY_TAG_INDEX.TAG_MUSHROOM];
+				childObj.tag = CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_MUSHROOM];
 				childObj.layer = 10;
 				childObj.transform.rotation = CommonData.GetQuaternionRotationFacingTowardsCamera();
 			}
@@ -655,7 +655,7 @@ public class MushroomBehavior : MonoBehaviour {
             if (mushroom)
             {
                 flip = (mushroom.transform.localScale.x < 0);
-                mushroom.tag = CommonData.ENTITY_TAGS[(int)CommonData.ENTITY_TAG_INDEX.TAG_MUSHROOM];
+                mushroom.tag = CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_MUSHROOM];
 		        mushroom.layer = 10;
 		        mushroom.transform.rotation = CommonData.GetQuaternionRotationFacingTowardsCamera();
                 if (this.poisoned) {
@@ -844,7 +844,7 @@ public class MushroomBehavior : MonoBehaviour {
 		for (int i = 0; i < GameLogic.Plane.transform.childCount; i++)
 		{
 			GameObject childObj = GameLogic.Plane.transform.GetChild(i).gameObject;
-			if(childObj.tag != CommonData.ENTITY_TAGS[(int)CommonData.ENTITY_TAG_INDEX.TAG_MUSHROOM])
+			if(childObj.tag != CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_MUSHROOM])
 			{
 				continue;	
 			}

@@ -203,20 +203,20 @@ public class MushroomMan : BaseWeapon
         {
             if (lCollider != null)
             {
-                if (lCollider.tag == CommonData.ENTITY_TAGS[E_ENTITY_GROUP.MUSHROOM])
+                if (lCollider.tag == CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_MUSHROOM])
                 {
                     mDirectionUnitVector = (-(mDirectionUnitVector));
                     SetNewDirection(mDirectionUnitVector);
                     break;
                 }
-                else if (lCollider.tag == CommonData.ENTITY_TAGS[E_ENTITY_GROUP.DESTRUCTABLE_OBJECT])
+                else if (lCollider.tag == CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_DESTRUCTABLE_OBJECT])
                 {
                     DebugLogger.DEBUG_INFO("--------------WOOT FOUND A DESTRUCTABLE OBJECT----------------------");
                     mDirectionUnitVector = (-(mDirectionUnitVector));
                     SetNewDirection(mDirectionUnitVector);
                     break;
                 }
-                else if (lCollider.tag == CommonData.ENTITY_TAGS[E_ENTITY_GROUP.BUG])
+                else if (lCollider.tag == CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_ENEMY])
                 {
                     AchievementManager.tryAchievementMasterOfDelegation(1);
                     BugsBehavior.killBug(lCollider.gameObject, false);
@@ -225,7 +225,7 @@ public class MushroomMan : BaseWeapon
                     mDoSelfDestruct = true;
                     break;
                 }
-                else if (lCollider.tag == CommonData.ENTITY_TAGS[E_ENTITY_GROUP.CENTIPEDE])
+                else if (lCollider.tag == CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_CENTIPEDE])
                 {
                     AchievementManager.tryAchievementMasterOfDelegation(1);
                     MoveControl.killCentipedeSegment(lCollider.gameObject, false);

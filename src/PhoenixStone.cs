@@ -95,7 +95,7 @@ public class PhoenixStone : BaseWeapon
                 else if(lCol.tag == CommonData.ENTITY_TAGS[0])
                 {
                     Vector3 lInsectPosition = lCol.gameObject.transform.position;
-                    E_BUG_TYPE lAddScoreToGnomeWithThisType = E_BUG_TYPE.BUG_INVALID;
+                    E_BUG_TYPE lAddScoreToGnomeWithThisType = E_BUG_TYPE.BUG_NOTDEFINED;
                     
                     BugsBehavior lBugsBehaviorScript = (BugsBehavior)(lCol.gameObject.GetComponent<BugsBehavior>());
                     

@@ -5,6 +5,22 @@ public class PlatformUtility
     public static bool s_IsUsingOBB = true;
     public const float cREF_SCREEN_WIDTH = 768.0f;
     public const float cREF_SCREEN_HEIGHT = 1024.0f;
+    /// <summary>
+    /// Height factor of the layout against the 768x1024 (iPad) reference. Layouts are in reference
+    /// units, which GetPlatformRect scales to the screen, so it is 1.
+    /// </summary>
+    public const float kiPadFactorHeight = 1.0f;
+    /// <summary>
+    /// Inventory slots: the tap (booster) slots come first, then the drag slots up to
+    /// kMaxWeaponSlot.
+    /// </summary>
+    public const int kMaxBoosterSlot = CommonData.kMaxNumOfActivatableWeaponUnlockedSlots;
+    public const int kMaxWeaponSlot = kMaxBoosterSlot + CommonData.kMaxNumOfDraggableWeaponUnlockedSlots;
+
+    public enum eFontType
+    {
+        Eurostile,
+    }
     private static float cREF_ScrW_Rate = 1.0f;
     private static float cREF_ScrH_Rate = 1.0f;
     /// <summary>
@@ -180,6 +196,16 @@ public class PlatformUtility
         return LoadFont (smallSize, mediumSize, BestFitFont (800, mediumSize), largeSize);
     }
     
+    /// <summary>
+    /// Loads "Font/<fontType>_<size>": the large size on high-resolution screens, else the small
+    /// one.
+    /// </summary>
+    public static Font LoadFont(eFontType fontType, int smallSize, int largeSize)
+    {
+        int fontSize = IsHighResolution () ? largeSize : smallSize;
+        return ResourceLoadForPlatform ("Font/" + fontType.ToString () + "_" + fontSize.ToString ()) as Font;
+    }
+
     private static Font LoadFont(int smallSize, int mediumSize, int largeSize, int veryLargeSize)
     {
         int fontSize = mediumSize;

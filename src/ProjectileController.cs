@@ -737,8 +737,8 @@ public class ProjectileController : MonoBehaviour {
 			bShouldBeDestroyed = true;
 			bSomeOneHit = true;
 			// A segment with no leader scores as a head; a segment that has a leader scores as a
-			// damaged head.
-			AddScoreToPlayer(segment.GetComponent<MoveControl>().leader == null ? (int)E_BUG_TYPE.CENTIPEDE_HEAD : (int) E_BUG_TYPE.CENTIPEDE_DAMAGED_HEAD, segment.transform.position);
+			// body segment.
+			AddScoreToPlayer(segment.GetComponent<MoveControl>().leader == null ? (int)E_BUG_TYPE.BUG_CENTIPEDE_HEAD : (int) E_BUG_TYPE.BUG_CENTIPEDE, segment.transform.position);
 			initialPosition();
 			
 			if ( mIsDontSpawnMushroomOnKillEnabled )
@@ -787,8 +787,8 @@ public class ProjectileController : MonoBehaviour {
 			if ( mProjectileOwnerObject.tag == CommonData.ENTITY_TAGS[6] && BeamSplitter.sIsCheckingAchieve )
 			{
 				BeamSplitter.AddKilledBugTypes( (E_BUG_TYPE) ( segment.GetComponent<MoveControl>().leader == null ? 
-				                                             (int)E_BUG_TYPE.CENTIPEDE_HEAD : 
-				                                             (int)E_BUG_TYPE.CENTIPEDE_DAMAGED_HEAD ) );
+				                                             (int)E_BUG_TYPE.BUG_CENTIPEDE_HEAD : 
+				                                             (int)E_BUG_TYPE.BUG_CENTIPEDE ) );
 			}
 			else if ( mProjectileOwnerObject.tag != CommonData.ENTITY_TAGS[6] )
 			{

@@ -62,7 +62,7 @@ public class RubberBulletAmmoController : MonoBehaviour {
 		mInitialDirectionUnitVector = aDirectionUnitVector;
 		mSpeed = aSpeed;
 		//Collider related assignment 
-		mSphericalRadius = CommonData.TILE_SIZE * 0.3f ;
+		mSphericalRadius = Environment.gridBlkSize * 0.3f ;
 
 
 		// The two bounce directions are taken from neighbouring grid points, so they follow the
@@ -73,7 +73,7 @@ public class RubberBulletAmmoController : MonoBehaviour {
 		// Each Init creates a new shadow; calling Init twice leaves the first shadow undestroyed.
 		mShadowInstance = Instantiate(mShadowPrefab) as GameObject;
 
-		mShadowInstance.transform.localScale = new Vector3(CommonData.TILE_SIZE*0.3f,CommonData.TILE_SIZE*0.3f,CommonData.TILE_SIZE*0.3f);
+		mShadowInstance.transform.localScale = new Vector3(Environment.gridBlkSize*0.3f,Environment.gridBlkSize*0.3f,Environment.gridBlkSize*0.3f);
 
 		// Runs after the shadow exists because disabling also disables the shadow.
 		KillAndDisableBullet();
@@ -169,7 +169,7 @@ public class RubberBulletAmmoController : MonoBehaviour {
 				// Every branch bounces the bullet, and most stop at the first hit so one frame
 				// counts one bounce; obstacle and ladybug hits do not break and can bounce more
 				// than once per frame.
-				if(col.tag == CommonData.ENTITY_TAGS[(int)E_ENTITY_TAGS.E_ENTITY_TAGS_MUSHROOM])
+				if(col.tag == CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_MUSHROOM])
 				{
 					Vector3 mushPos = col.gameObject.transform.position;
 					
@@ -180,11 +180,11 @@ public class RubberBulletAmmoController : MonoBehaviour {
 					BounceOnObstacle();
 					break;
 				}
-				else if(col.tag == CommonData.ENTITY_TAGS[(int)E_ENTITY_TAGS.E_ENTITY_TAGS_INTERRUPTINANDO]){
+				else if(col.tag == CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_STATICOBJECT]){
 					GenericEffectRoutines.Instance.enqueueExplosion(col.gameObject.transform.position,mDesctructableObjectBlockedExplosionEffect_Prefab);
 					BounceOnObstacle() ;
 					
-				}else if(col.tag == CommonData.ENTITY_TAGS[(int)E_ENTITY_TAGS.E_ENTITY_TAGS_BUG] )
+				}else if(col.tag == CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_ENEMY] )
 				{
 
 					Vector3 mushPos = col.gameObject.transform.position;
@@ -194,7 +194,7 @@ public class RubberBulletAmmoController : MonoBehaviour {
 					break;
 			
 				}//^-- collision with BUG ------<
-				else if( col.tag == CommonData.ENTITY_TAGS[(int)E_ENTITY_TAGS.E_ENTITY_TAGS_CENTIPEDE]){
+				else if( col.tag == CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_CENTIPEDE]){
 				
 					Vector3 mushPos = col.gameObject.transform.position;
 					MoveControl.killCentipedeSegment( col.gameObject , false ) ;
@@ -205,7 +205,7 @@ public class RubberBulletAmmoController : MonoBehaviour {
 
 				}//-----> end of collision with CENTIPEDE SEGMENT checks
 
-				else if(col.tag == CommonData.ENTITY_TAGS[(int)E_ENTITY_TAGS.E_ENTITY_TAGS_LADY_BUG])
+				else if(col.tag == CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_LADYBUG])
 				{				
 					GameObject ladyBugObj = col.gameObject;
 					

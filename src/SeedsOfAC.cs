@@ -129,7 +129,7 @@ public class SeedsOfAC : BaseWeapon
      
 	  foreach (Collider aCollider in aHitColliders) 
 	  {
-         if (aCollider != null && aCollider.tag == CommonData.ENTITY_TAGS[(int)E_ENTITY_TAGS.MUSHROOM])
+         if (aCollider != null && aCollider.tag == CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_MUSHROOM])
          {
             MushroomBehavior cMushroomBehavior =   aCollider.gameObject.GetComponent<MushroomBehavior>();
             if (cMushroomBehavior)

@@ -210,14 +210,14 @@ public class SimpleInventoryLayer : UIScreen
 			mRect.x = layerRect.x;
 			// The panel top sits at design y 784, scaled for the device plus the vertical offset.
 			mRect.y = (PlatformUtility.kiPadFactorHeight * 784) + v2LayerOffset.y;
-			mRect.width = PlatformUtility.kScreenWidth;
+			mRect.width = PlatformUtility.cREF_SCREEN_WIDTH;
 			mRect.height = (PlatformUtility.kiPadFactorHeight * mfHeight);
 		}
 		else
 		{
 			mRect.x = v2LayerOffset.x;
 			mRect.y = (PlatformUtility.kiPadFactorHeight * 784) + v2LayerOffset.y;
-			mRect.width = PlatformUtility.kScreenWidth ;
+			mRect.width = PlatformUtility.cREF_SCREEN_WIDTH ;
 			mRect.height = (PlatformUtility.kiPadFactorHeight * mfHeight);
 		}
 

@@ -51,7 +51,7 @@ public class StateManager
 
 		DebugLogger.DEBUG_INFO("Setting Next State: (" + ((E_UI_STATES)mState) + "(previous: (" + ((E_UI_STATES)mPreviousSate)+ "))) to (" + ((E_UI_STATES)aNextState) + ")");
 
-        if (aNextState == (int)E_UI_STATES.E_UI_STATES_MAIN_MENU)
+        if (aNextState == (int)E_UI_STATES.E_STATE_MAIN_MENU_SCREEN)
         {
             DebugLogger.DEBUG_INFO("Next state is main menu");
         }

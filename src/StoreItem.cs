@@ -212,7 +212,7 @@ public class StoreItem : UILayer
 
         // Skip tiles scrolled fully off either side of the render width; the same check also skips
         // the click button.
-        if (startx > CommonData.kRenderWidth || startx + mlRect.width < 0)
+        if (startx > CommonData.kSCREEN_WIDTH || startx + mlRect.width < 0)
         {
             return;
         }

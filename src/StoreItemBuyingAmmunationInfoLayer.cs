@@ -25,7 +25,7 @@ public class StoreItemBuyingAmmunationInfoLayer : UILayer
 		mrefParent = _parent;
 
 		tButtonConfirmText = ResourceManager.Instance.GetString (RESOURCE_IDS.IDS_BUY_AMMO);
-    tPurchaseAmmoPrompt = ResourceManager.Instance.GetString(PlatformUtility.IsSmallScreen() ? RESOURCE_IDS.IDS_PURCHASE_AMMO_PROMPT_SHORT : RESOURCE_IDS.IDS_PURCHASE_AMMO_PROMPT); 
+    tPurchaseAmmoPrompt = ResourceManager.Instance.GetString(PlatformUtility.IsSmallScreen() ? RESOURCE_IDS.IDS_PURCHASE_AMMO_SHORT : RESOURCE_IDS.IDS_PURCHASE_AMMO_LONG); 
 
     ReposBuyButton();
 	}

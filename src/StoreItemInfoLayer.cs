@@ -241,7 +241,7 @@ public class StoreItemInfoLayer : UILayer, IItemInfoLayer {
 				// The locked panel fills all the height below the title.
 				lStoreItemLockedInfoLayer = new StoreItemLockedInfoLayer (new Rect (mRect.x, mRect.y + mRect.height * r, mRect.width, mRect.height * (1.0f - r)), mrefStoreItem, this);
 			}
-		} else if (ShopCategory.I.GetCategory ((E_EXTRA_STORE_ITEMS_TYPE)mrefStoreItem.ItemId) == E_SHOP_CATEGORIES.E_SHOP_EXTRA) {
+		} else if (ShopCategory.I.GetCategory ((E_EXTRA_STORE_ITEMS_TYPE)mrefStoreItem.ItemId) == E_SHOP_CATEGORIES.E_SHOP_FIRST_CATEGORIES) {
 			lExtraItemPurchaseInfoLayer = new ExtraItemPurchaseInfoLayer (new Rect (mRect.x, mRect.y + mRect.height * r, mRect.width, mRect.height * (1.0f - r)), this, mrefStoreItem);
 		}
 

@@ -4,6 +4,20 @@ using UnityEngine;
 
 public class TouchRegion : Widget
 {
+    /// <summary>
+    /// Touch states as a handler receives them. From STATE_TOUCH_START on they take the values of
+    /// E_TOUCHREGION_EVENT_STATES: START = IDLE (1), CONT = PRESSED (2), DRAGGING = HOLD (3),
+    /// END = RELEASED (4).
+    /// </summary>
+    public enum ETouchStates
+    {
+        STATE_IDLE,
+        STATE_TOUCH_START,
+        STATE_TOUCH_CONT,
+        STATE_TOUCH_DRAGGING,
+        STATE_TOUCH_END,
+    }
+
     private int mState;
 
     // current implementation will assume 4 different images to represent different state

@@ -58,10 +58,10 @@ public class UIKitWidgetFactory
 			DebugLogger.DEBUG_INFO("Initial setting is wrong");
 		}
 		
-		for(int i = 0; i < (int)E_UIKITWIDGET_TYPES.E_UIKITWIDGET_COUNT; i++)
+		for(int i = 0; i < (int)E_UIKITWIDGET_TYPES.NUMBER_OF_UIKITWIDGET_TYPE; i++)
 		{
 			// kInactiveBufferCounter is indexed by the numeric value of E_UIKITWIDGET_TYPES, so it
-			// must have one entry per type up to E_UIKITWIDGET_COUNT.
+			// must have one entry per type up to NUMBER_OF_UIKITWIDGET_TYPE.
 			dInactiveBuffer[(E_UIKITWIDGET_TYPES)i] = new List<UIKitWidget>();
 			for(int j = 0; j < kInactiveBufferCounter[i]; j++)
 			{
@@ -156,7 +156,7 @@ public class UIKitWidgetFactory
 	{
 		mrefTextureToolkit = null;
 		mrefToolkitText = null;
-		for(int i = 0; i < (int)E_UIKITWIDGET_TYPES.E_UIKITWIDGET_COUNT; i++)
+		for(int i = 0; i < (int)E_UIKITWIDGET_TYPES.NUMBER_OF_UIKITWIDGET_TYPE; i++)
 		{
 			foreach(var pointer in dInactiveBuffer[(E_UIKITWIDGET_TYPES)i])
 			{
@@ -202,7 +202,7 @@ public class UIKitWidgetFactory
 			aActivePopupWidgetInstanceBuffer.Remove(itemToRemove);
 		}
 		
-		for(int i = 0; i < (int)E_UIKITWIDGET_TYPES.E_UIKITWIDGET_COUNT; i++)
+		for(int i = 0; i < (int)E_UIKITWIDGET_TYPES.NUMBER_OF_UIKITWIDGET_TYPE; i++)
 		{
 			itemList.Clear();
 			//refresh

@@ -48,7 +48,7 @@ public class VolatilePowerSupplyBulletsController : MonoBehaviour {
 		mSpeed = aSpeed;
 		
 		//Collider related assignment
-		mSphericalRadius =  CommonData.TILE_SIZE*0.15f*aCollisionRadiusFactor;
+		mSphericalRadius =  Environment.gridBlkSize*0.15f*aCollisionRadiusFactor;
 
 
 		mIsActive = false;
@@ -136,7 +136,7 @@ public class VolatilePowerSupplyBulletsController : MonoBehaviour {
 				}
 				
 				
-				if(col.tag == CommonData.ENTITY_TAGS[(int)E_ENTITY_TAGS.E_ENTITY_TAGS_BUG] || col.tag ==CommonData.ENTITY_TAGS[(int)E_ENTITY_TAGS.E_ENTITY_TAGS_INTERRUPTINANDO] ){
+				if(col.tag == CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_ENEMY] || col.tag ==CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_STATICOBJECT] ){
 					
 					GameObject mushObj = col.gameObject;
 					GenericEffectRoutines.Instance.killGrenadeBombObjects(Pos, mRadiusOfExplosion, mExplosionEffect_Prefab);
@@ -148,7 +148,7 @@ public class VolatilePowerSupplyBulletsController : MonoBehaviour {
 					
 					break;
 				}
-				else if(col.tag == CommonData.ENTITY_TAGS[(int)E_ENTITY_TAGS.E_ENTITY_TAGS_MUSHROOM] ){
+				else if(col.tag == CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_MUSHROOM] ){
 					
 					GameObject mushObj = col.gameObject;
 					
@@ -158,22 +158,22 @@ public class VolatilePowerSupplyBulletsController : MonoBehaviour {
 					
 					break;
 				}	
-				else if(col.tag == CommonData.ENTITY_TAGS[(int)E_ENTITY_TAGS.E_ENTITY_TAGS_CENTIPEDE]){
+				else if(col.tag == CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_CENTIPEDE]){
 					MoveControl mct=col.gameObject.GetComponent<MoveControl>();
 					
 					
 					if(mct != null){
 						
 						if(mct.isHead()){
-							GameLogic.sGnomeController.AddScoreToPlayer((int)E_SCORE_TYPES.E_SCORE_TYPE_HIT_CENTIPEDE_HEAD,Pos);
+							GameLogic.sGnomeController.AddScoreToPlayer((int)E_BUG_TYPE.BUG_CENTIPEDE_HEAD,Pos);
 							
 						}
 						else if(mct.isBody()){
-							GameLogic.sGnomeController.AddScoreToPlayer((int)E_SCORE_TYPES.E_SCORE_TYPE_HIT_CENTIPEDE_BODY,Pos);
+							GameLogic.sGnomeController.AddScoreToPlayer((int)E_BUG_TYPE.BUG_CENTIPEDE,Pos);
 							
 						}
 						else if(mct.isTail()){
-							GameLogic.sGnomeController.AddScoreToPlayer((int)E_SCORE_TYPES.E_SCORE_TYPE_HIT_CENTIPEDE_BODY,Pos);
+							GameLogic.sGnomeController.AddScoreToPlayer((int)E_BUG_TYPE.BUG_CENTIPEDE,Pos);
 							
 						}
 					}
@@ -188,7 +188,7 @@ public class VolatilePowerSupplyBulletsController : MonoBehaviour {
 					}
 				
 				}//end of centipede checking >---
-				else if(col.tag == CommonData.ENTITY_TAGS[(int)E_ENTITY_TAGS.E_ENTITY_TAGS_LADY_BUG])
+				else if(col.tag == CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_LADYBUG])
 				{				
 					GameObject ladyBugObj = col.gameObject;
 					
@@ -229,7 +229,7 @@ public class VolatilePowerSupplyBulletsController : MonoBehaviour {
 			KillAndDisableBullet();
 
 			// Webs are counted only until the achievement is granted; ten in total unlocks it.
-			if(AutoSaveManager.Instance.isAchievementAchieved((int)E_ACHIEVEMENTS_BASIC.E_ARACHNOPHOBES_REVENGE) == false)
+			if(AutoSaveManager.Instance.isAchievementAchieved((int)ACHIEVEMENT_TYPES.ACHIEVEMENT_ARACHNOPHOBES_REVENGE) == false)
 			{
 				GameLogic.sGameLogic.GenericUserProfile.iArachnophobesRevenge+= spidercount;
 				

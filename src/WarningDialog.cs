@@ -36,7 +36,7 @@ public class WarningDialog : UILayer
 	public WarningDialog(string _title, string _message)
 	{
 		mlRect = new Rect(128, 351, kWarningDialogWidth, kWarningDialogHeight);
-		mrFullScreenRect = new Rect(0, 0, CommonData.kRenderWidth, CommonData.kRenderHeight);
+		mrFullScreenRect = new Rect(0, 0, CommonData.kSCREEN_WIDTH, CommonData.kSCREEN_HEIGHT);
 
 		mRect = mrFullScreenRect;
 
@@ -58,7 +58,7 @@ public class WarningDialog : UILayer
     public WarningDialog(string _title, string _message, string _okButtonText)
     {
         mlRect = new Rect(128, 351, kWarningDialogWidth, kWarningDialogHeight);
-        mrFullScreenRect = new Rect(0, 0, CommonData.kRenderWidth, CommonData.kRenderHeight);
+        mrFullScreenRect = new Rect(0, 0, CommonData.kSCREEN_WIDTH, CommonData.kSCREEN_HEIGHT);
 
         mRect = mrFullScreenRect;
 

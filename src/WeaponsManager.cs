@@ -350,8 +350,8 @@ public class WeaponsManager : MonoBehaviour
 
 		// The outer array holds one entry per ordered gadget type. Each entry gets per-level
 		// arrays of E_LEVEL_COUNT values, and LoadWeaponsData writes into these arrays in place.
-		mWeaponsData = new SWeaponsData[(int)E_WEAPON_TYPE_ORDERED.E_WEAPON_COUNT];  //21
-		for (int i = 0; i < (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_COUNT; ++i)
+		mWeaponsData = new SWeaponsData[(int)E_WEAPON_TYPES.E_WEAPON_TOTALMAX];  //21
+		for (int i = 0; i < (int)E_WEAPON_TYPES.E_WEAPON_TOTALMAX; ++i)
 		{
 			mWeaponsData[i].mStats = new SStatistics[(int)E_WEAPON_LEVEL_ORDERED.E_LEVEL_COUNT]; //5
 			mWeaponsData[i].mScale = new float[(int)E_WEAPON_LEVEL_ORDERED.E_LEVEL_COUNT];       //5
@@ -608,7 +608,7 @@ public class WeaponsManager : MonoBehaviour
 		// The version fields are read only to move past the 4-byte header.
 		long VersionMajor = ReadShort (ref lWeaponsData, ref lByteIndex);
 		long VersionMinor = ReadShort (ref lWeaponsData, ref lByteIndex);
-		for (int i = 0; i < (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_COUNT; ++i) //21
+		for (int i = 0; i < (int)E_WEAPON_TYPES.E_WEAPON_TOTALMAX; ++i) //21
 		{
 			for (int j = 0; j < (int)E_WEAPON_LEVEL_ORDERED.E_LEVEL_COUNT; ++j) //5
 			{
@@ -637,7 +637,7 @@ public class WeaponsManager : MonoBehaviour
 	/// </summary>
 	private void ReloadWeaponsLevelData()
 	{
-		for (int i = 0; i < (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_COUNT; ++i) //21
+		for (int i = 0; i < (int)E_WEAPON_TYPES.E_WEAPON_TOTALMAX; ++i) //21
 		{
 			mWeaponsData[i].mCurrentUpgradeLevel = AutoSaveManager.Instance.GetWeaponCurrentLevel(i);
 		}
@@ -963,7 +963,7 @@ public class WeaponsManager : MonoBehaviour
 		lMiniMeTurret.SetWeaponUpgradeLevel(lWeaponInfo.mUpgradeLevel);			
 		lMiniMeTurret.SetPlaceHolderImage(lDraggedIconForMinimeTurretWidgetTex);
 		lMiniMeTurret.mWidgetTouchBehaviour = (int)E_WIDGET_TOUCH_EVENT_ACTION.E_WIDGETEVENT_DRAG;
-		// This Add must stay first, at index 0 (E_MINIMESENTRY). The Init methods below fetch
+		// This Add must stay first, at index 0 (E_WEAPON_MINIME_TURRET). The Init methods below fetch
 		// items by fixed index.
 		mWeaponItemsArray.Add(lMiniMeTurret);
 		lWeaponItemsArrayIdx = lWeaponItemsArrayIdx + 1;
@@ -1734,7 +1734,7 @@ public class WeaponsManager : MonoBehaviour
 			
 			// Upgrade levels are one-based here, so level 1 reads sUsageCountArray[0]. A level of
 			// 0 would give index -1.
-			int _tierIndex = mWeaponsData[(int)E_WEAPON_TYPE_ORDERED.E_PHEONIX_STONE].mCurrentUpgradeLevel - 1; 
+			int _tierIndex = mWeaponsData[(int)E_WEAPON_TYPE_ORDERED.E_WEAPON_PHEONIX_STONE].mCurrentUpgradeLevel - 1; 
 			
 			if (lWeaponRef.IsDead())
 			{
@@ -2006,11 +2006,11 @@ public class WeaponsManager : MonoBehaviour
 		mMiniMeInstance = Instantiate(mMiniMeTurret_Prefab, aWeaponPositionInWorld,
 		                                           lInstantiationRotation) as GameObject;
 		MiniMeTurret lWeaponRef = mMiniMeInstance.GetComponent<MiniMeTurret>();
-		int weaponIndex = (int)E_WEAPON_TYPE_ORDERED.E_MINIMESENTRY;
+		int weaponIndex = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_MINIME_TURRET;
 		
 		lWeaponRef.Init(ref mWeaponsData[weaponIndex]);
 		
-		// Index 0 matches E_MINIMESENTRY. Each Init method below disables its own icon by fixed
+		// Index 0 matches E_WEAPON_MINIME_TURRET. Each Init method below disables its own icon by fixed
 		// index, and these indices must track the Add order in CreateAndLoadWeapons.
 		CWeaponItem lTemp = mWeaponItemsArray[0] as CWeaponItem;
 		lTemp.Disable();
@@ -2024,7 +2024,7 @@ public class WeaponsManager : MonoBehaviour
 		mSeedsACInstance = Instantiate(mSeedsAC_Prefab, aWeaponPositionInWorld,
 		                                            Quaternion.identity) as GameObject;
 		SeedsOfAC lWeaponRef = mSeedsACInstance.GetComponent<SeedsOfAC>();
-		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_TOTTER;
+		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_SEEDSAC;
 		lWeaponRef.Init(ref mWeaponsData[lWeaponIndexInMappingArray]);
 		
 		//Create the seeds of appropriate composition
@@ -2046,7 +2046,7 @@ public class WeaponsManager : MonoBehaviour
 		                                                 lInstantiationRotation) as GameObject;
 		GMSunFlower lWeaponRef = mGMSunflowerInstance.GetComponent<GMSunFlower>();
 		
-		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_GM_SUNFLOWER;
+		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_GM_SUNFLOWER;
 		lWeaponRef.Init(ref mWeaponsData[lWeaponIndexInMappingArray]);
 
 		//Fetch Respective Icon Widget
@@ -2066,7 +2066,7 @@ public class WeaponsManager : MonoBehaviour
 		                                                  lInstantiationRotation) as GameObject;
 		GMSnapDragon lWeaponRef = mGMSnapDragonInstance.GetComponent<GMSnapDragon>();
 		
-		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_GM_SNAPDRAGON;
+		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_GM_SNAPDRAGON;
 		lWeaponRef.Init(ref mWeaponsData[lWeaponIndexInMappingArray]);
 		
 		CWeaponItem lTemp = mWeaponItemsArray[3] as CWeaponItem;
@@ -2084,7 +2084,7 @@ public class WeaponsManager : MonoBehaviour
 		
 		mGMBramblePatchInstance = Instantiate(mGMBramblePatch_Prefab, aWeaponPositionInWorld, lInstantiationRotation) as GameObject;
 		GMBramblePatch lWeaponRef = mGMBramblePatchInstance.GetComponent<GMBramblePatch>();
-		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_GM_BRAMBLEPATCH;
+		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_GM_BRAMBLEPATCH;
 		lWeaponRef.Init(ref mWeaponsData[lWeaponIndexInMappingArray]);
 		
 		//-------------------------------------------------------------------
@@ -2104,7 +2104,7 @@ public class WeaponsManager : MonoBehaviour
 		Quaternion lInstantiationRotation = CommonData.GetQuaternionRotationFacingTowardsCamera();
 		mSnowPlantInstance = Instantiate(mSnowPlant_Prefab, aWeaponPositionInWorld, lInstantiationRotation) as GameObject;
 		SnowPlantTurretController lWeaponRef = mSnowPlantInstance.GetComponent<SnowPlantTurretController>();
-		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_GM_SNOWPLANT;
+		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_SNOW_PP;
 		lWeaponRef.Init(ref mWeaponsData[lWeaponIndexInMappingArray]);
 		
 		CWeaponItem lTemp = mWeaponItemsArray[5] as CWeaponItem;
@@ -2120,7 +2120,7 @@ public class WeaponsManager : MonoBehaviour
 		Quaternion lInstantiationRotation = CommonData.GetQuaternionRotationFacingTowardsCamera();
 		mGnomeBeamTurretInstance = Instantiate(mGnomeBeamTurret_Prefab, aWeaponPositionInWorld, lInstantiationRotation) as GameObject;
 		GnomeBeamTurret lWeaponRef = mGnomeBeamTurretInstance.GetComponent<GnomeBeamTurret>();
-		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_GM_GNOMEBEAMTURRET;
+		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_GNOMEBEAM_TURRET;
 		lWeaponRef.Init(ref mWeaponsData[lWeaponIndexInMappingArray]);
 		
 		CWeaponItem lTemp = mWeaponItemsArray[6] as CWeaponItem;
@@ -2137,7 +2137,7 @@ public class WeaponsManager : MonoBehaviour
 		aWeaponPositionInWorld.y = 0.15f;
 		mClockNotWorkInstance = Instantiate(mClockNotWork_Prefab, aWeaponPositionInWorld, lInstantiationRotation) as GameObject;
 		ClockNotWork lWeaponRef = mClockNotWorkInstance.GetComponent<ClockNotWork>();
-		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_CLOCKNOTWORK;
+		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_CLOCK_NOT_WORK;
 		lWeaponRef.Init(ref mWeaponsData[lWeaponIndexInMappingArray]);
 		
 		//Create the grid
@@ -2156,7 +2156,7 @@ public class WeaponsManager : MonoBehaviour
 		Quaternion lInstantiationRotation = CommonData.GetQuaternionRotationFacingTowardsCamera();
 		mMaxiMeInstance = Instantiate(mMaxiMe_Prefab, aWeaponPositionInWorld, lInstantiationRotation) as GameObject;
 		MaxiMe lWeaponRef = mMaxiMeInstance.GetComponent<MaxiMe>();
-		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_MACHINEMANTURRET;
+		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_MAXI_ME;
 		lWeaponRef.Init(ref mWeaponsData[lWeaponIndexInMappingArray]);
 		
 		CWeaponItem lTemp = mWeaponItemsArray[8] as CWeaponItem;
@@ -2173,7 +2173,7 @@ public class WeaponsManager : MonoBehaviour
 		aWeaponPositionInWorld.y = 0.55f;
 		mMercuryFlyTrapInstance = Instantiate(mMercuryFlyTrap_Prefab, aWeaponPositionInWorld, lInstantiationRotation) as GameObject;
 		MercuryFlyTrap lWeaponRef = mMercuryFlyTrapInstance.GetComponent<MercuryFlyTrap>();
-		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_MERCURYFLYTRAP;
+		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_MERCURY_FLYTRAP;
 		lWeaponRef.Init(ref mWeaponsData[lWeaponIndexInMappingArray]);
 		
 		CWeaponItem lTemp = mWeaponItemsArray[9] as CWeaponItem;
@@ -2188,7 +2188,7 @@ public class WeaponsManager : MonoBehaviour
 		aWeaponPositionInWorld.y = 0.35f;
 		mLadyBugDecoyInstance = Instantiate(mLadyBugDecoy_Prefab, aWeaponPositionInWorld, lInstantiationRotation) as GameObject;
 		LadyBugDecoy lWeaponRef = mLadyBugDecoyInstance.GetComponent<LadyBugDecoy>();
-		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_LADYBUGDECOY;
+		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_LADYBUG_DECOY;
 		lWeaponRef.Init(ref mWeaponsData[lWeaponIndexInMappingArray]);
 		
 		CWeaponItem lTemp = mWeaponItemsArray[10] as CWeaponItem;
@@ -2203,7 +2203,7 @@ public class WeaponsManager : MonoBehaviour
 		aWeaponPositionInWorld.y = 0.3f;
 		mMushroomManInstance = Instantiate(mMushroomMan_Prefab, aWeaponPositionInWorld, lInstantiationRotation) as GameObject;
 		MushroomMan lWeaponRef = mMushroomManInstance.GetComponent<MushroomMan>();
-		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_MUSHROOMMAN;
+		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_MUSHROOM_MAN;
 		lWeaponRef.Init(ref mWeaponsData[lWeaponIndexInMappingArray]);
 		
 		CWeaponItem lTemp = mWeaponItemsArray[11] as CWeaponItem;
@@ -2227,7 +2227,7 @@ public class WeaponsManager : MonoBehaviour
 		//Get the Players position in the world
 		Vector3 lPlayerPositionInWorld = mPlayerGameObject.GetComponent<Transform>().position;
 		lPlayerPositionInWorld.y = 0.3f;
-		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WELLOILEDLOADER;
+		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_WELL_OILED_LOADER;
 		lWeaponRef.Init(ref mWeaponsData[lWeaponIndexInMappingArray], lPlayerPositionInWorld);
 		
 		CWeaponItem lTemp = mWeaponItemsArray[12] as CWeaponItem;
@@ -2242,7 +2242,7 @@ public class WeaponsManager : MonoBehaviour
 		
 		mVolatilePowetSupplyInstance = Instantiate(mVolatilePowerSupply_Prefab) as GameObject;
 		VolatilePowerSupply lWeaponRef = mVolatilePowetSupplyInstance.GetComponent<VolatilePowerSupply>();
-		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_VOLATILEPOWERSUPPLY;
+		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_VOLATILE_POWER_SUPPLY;
 		lWeaponRef.Init(ref mWeaponsData[lWeaponIndexInMappingArray]);
 		
 		CWeaponItem lTemp = mWeaponItemsArray[13] as CWeaponItem;
@@ -2265,7 +2265,7 @@ public class WeaponsManager : MonoBehaviour
 		Quaternion lLookAtPlayerRotation = CommonData.GetQuaternionRotationFacingTowardsCamera();
 		mBeamSplitterInstance = Instantiate(mBeamSplitter_Prefab, lPlayerPosition, lLookAtPlayerRotation) as GameObject;
 		BeamSplitter lWeaponRef = mBeamSplitterInstance.GetComponent<BeamSplitter>();
-		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_BEAMSPLITTER;
+		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_BEAM_SPLITTER;
 		lWeaponRef.Init(ref mWeaponsData[lWeaponIndexInMappingArray]);
 		
 		//Fetch Respective Icon Widget
@@ -2285,7 +2285,7 @@ public class WeaponsManager : MonoBehaviour
 		//Get the Players position in the world
 		Vector3 lPlayerPositionInWorld = mPlayerGameObject.GetComponent<Transform>().position;
 		lPlayerPositionInWorld.y = 0.3f;
-		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_RUBBER_BULLETS;
+		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_RUBBER_BULLETS;
 		lWeaponRef.Init(ref mWeaponsData[lWeaponIndexInMappingArray], lPlayerPositionInWorld);
 		
 		// Uses the ordered index itself to find the icon, which relies on list position matching
@@ -2308,7 +2308,7 @@ public class WeaponsManager : MonoBehaviour
 		Quaternion lRotation = CommonData.GetQuaternionRotationFacingTowardsCamera();
 		mFireSpewerInstance = Instantiate(mFireSpewer_Prefab, lPosition, lRotation) as GameObject;
 		FireSpewer lWeaponRef = mFireSpewerInstance.GetComponent<FireSpewer>();
-		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_FIRE_SPEWER;
+		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_FIRE_SPEWER;
 		lWeaponRef.Init(ref mWeaponsData[lWeaponIndexInMappingArray]);
 		
         AudioManager.Instance.PlayEffect( "Gadget_Click-To-Activate" );
@@ -2334,7 +2334,7 @@ public class WeaponsManager : MonoBehaviour
 		TargetedPositionIndices.y = WeaponIndices.y;
 		lWeaponRef.InitGrenade(lPosition, aWeaponPositionInWorld);
 		
-		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_PERSONAL_GRENADE_LAUNCHER;
+		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_GRENADE_BOMB;
 		AudioManager.Instance.PlayEffect( "Gadget_Drag-Drop-To-Activate" );
 		CWeaponItem lTemp = mWeaponItemsArray[17] as CWeaponItem;
 		lTemp.Disable();
@@ -2349,7 +2349,7 @@ public class WeaponsManager : MonoBehaviour
 		DDTAirStrike lWeaponRef = mDDTAirstrikeInstance.GetComponent<DDTAirStrike>();
 		AudioManager.Instance.PlayEffect( "Gadget_Click-To-Activate" );
 		
-		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_DDT_AIRSTRIKE;
+		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_DDT_AIRSTRIKE;
 		lWeaponRef.Init(ref mWeaponsData[lWeaponIndexInMappingArray]);
 		
 		CWeaponItem lTemp = mWeaponItemsArray[19] as CWeaponItem;
@@ -2362,7 +2362,7 @@ public class WeaponsManager : MonoBehaviour
 	/// </summary>
 	private void InitPheonixStone()
 	{
-		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_PHEONIX_STONE;
+		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_PHEONIX_STONE;
 		int _tierIndex = mWeaponsData[lWeaponIndexInMappingArray].mCurrentUpgradeLevel - 1; // usage count depends on the upgrade tier
 		
 		// A call past the limit returns before the icon is disabled, so the icon's state does not
@@ -2412,7 +2412,7 @@ public class WeaponsManager : MonoBehaviour
 		lWeaponRef.InitGrenade(lPosition, aWeaponPositionInWorld);
 		
 		
-		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_FIRETOSSER;
+		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_FIRE_TOSSER;
 		
 		AudioManager.Instance.PlayEffect( "Gadget_Drag-Drop-To-Activate" );
 		CWeaponItem lTemp = mWeaponItemsArray[18] as CWeaponItem;
@@ -2443,7 +2443,7 @@ public class WeaponsManager : MonoBehaviour
 		lWeaponRef.InitGrenade(lPosition, aWeaponPositionInWorld);
 		
 		
-		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_PERSONAL_GRENADE_LAUNCHER;
+		int lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_GRENADE_BOMB;
 		
 		AudioManager.Instance.PlayEffect( "Gadget_Drag-Drop-To-Activate" );
 		CWeaponItem lTemp = mWeaponItemsArray[17] as CWeaponItem;
@@ -2480,67 +2480,67 @@ public class WeaponsManager : MonoBehaviour
 		switch(lWeaponID)
 		{
 		case (int)E_WEAPON_TYPES.E_WEAPON_NORMAL :
-			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_MINIMESENTRY;
+			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_MINIME_TURRET;
 			break;
 		case (int)E_WEAPON_TYPES.E_WEAPON_SEEDSAC:
-			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_TOTTER;
+			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_SEEDSAC;
 			break;
 		case (int)E_WEAPON_TYPES.E_WEAPON_GM_SUNFLOWER:
-			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_GM_SUNFLOWER;
+			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_GM_SUNFLOWER;
 			break;
 		case (int)E_WEAPON_TYPES.E_WEAPON_GM_SNAPDRAGON:
-			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_GM_SNAPDRAGON;
+			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_GM_SNAPDRAGON;
 			break;
 		case (int)E_WEAPON_TYPES.E_WEAPON_GM_BRAMBLEPATCH:
-			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_GM_BRAMBLEPATCH;
+			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_GM_BRAMBLEPATCH;
 			break;
 		case (int)E_WEAPON_TYPES.E_WEAPON_SNOW_PP:
-			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_GM_SNOWPLANT;
+			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_SNOW_PP;
 			break;
 		case (int)E_WEAPON_TYPES.E_WEAPON_GNOMEBEAM_TURRET:
-			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_GM_GNOMEBEAMTURRET;
+			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_GNOMEBEAM_TURRET;
 			break;
 		case (int)E_WEAPON_TYPES.E_WEAPON_CLOCK_NOT_WORK:
-			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_CLOCKNOTWORK;
+			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_CLOCK_NOT_WORK;
 			break;
 		case (int)E_WEAPON_TYPES.E_WEAPON_MAXI_ME:
-			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_MACHINEMANTURRET;
+			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_MAXI_ME;
 			break;
 		case (int)E_WEAPON_TYPES.E_WEAPON_MERCURY_FLYTRAP:
-			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_MERCURYFLYTRAP;
+			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_MERCURY_FLYTRAP;
 			break;
 		case (int)E_WEAPON_TYPES.E_WEAPON_LADYBUG_DECOY:
-			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_LADYBUGDECOY;
+			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_LADYBUG_DECOY;
 			break;
 		case (int)E_WEAPON_TYPES.E_WEAPON_MUSHROOM_MAN:
-			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_MUSHROOMMAN;
+			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_MUSHROOM_MAN;
 			break;
 		case (int)E_WEAPON_TYPES.E_WEAPON_WELL_OILED_LOADER:
-			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WELLOILEDLOADER;
+			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_WELL_OILED_LOADER;
 			break;
 		case (int)E_WEAPON_TYPES.E_WEAPON_VOLATILE_POWER_SUPPLY:
-			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_VOLATILEPOWERSUPPLY;
+			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_VOLATILE_POWER_SUPPLY;
 			break;
 		case (int)E_WEAPON_TYPES.E_WEAPON_BEAM_SPLITTER:
-			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_BEAMSPLITTER;
+			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_BEAM_SPLITTER;
 			break;
 		case (int)E_WEAPON_TYPES.E_WEAPON_RUBBER_BULLETS:
-			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_RUBBER_BULLETS;
+			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_RUBBER_BULLETS;
 			break;
 		case (int)E_WEAPON_TYPES.E_WEAPON_FIRE_SPEWER:
-			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_FIRE_SPEWER;
+			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_FIRE_SPEWER;
 			break;
 		case (int)E_WEAPON_TYPES.E_WEAPON_GRENADE_BOMB:
-			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_PERSONAL_GRENADE_LAUNCHER;
+			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_GRENADE_BOMB;
 			break;
 		case (int)E_WEAPON_TYPES.E_WEAPON_DDT_AIRSTRIKE:
-			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_DDT_AIRSTRIKE;
+			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_DDT_AIRSTRIKE;
 			break;
 		case (int)E_WEAPON_TYPES.E_WEAPON_PHEONIX_STONE:
-			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_PHEONIX_STONE;
+			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_PHEONIX_STONE;
 			break;
 		case (int)E_WEAPON_TYPES.E_WEAPON_FIRE_TOSSER:
-			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_FIRETOSSER;
+			lWeaponIndexInMappingArray = (int)E_WEAPON_TYPE_ORDERED.E_WEAPON_FIRE_TOSSER;
 			break;
 		default:
 			DebugLogger.DEBUG_INFO("ERROR!!! Cannot be in this case  ever.. Check your Enum WeaponTypes");

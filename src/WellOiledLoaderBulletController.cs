@@ -41,7 +41,7 @@ public class WellOiledLoaderBulletController : MonoBehaviour {
 		mInitialDirectionUnitVector = aDirectionUnitVector;
 		mSpeed = aSpeed;
 		//Collider related assignment 
-		mSphericalRadius = CommonData.TILE_SIZE * 0.3f ;
+		mSphericalRadius = Environment.gridBlkSize * 0.3f ;
 
 
 		KillAndDisableBullet();
@@ -107,7 +107,7 @@ public class WellOiledLoaderBulletController : MonoBehaviour {
 			{
 				// Each branch disables the bullet and stops, so one shot hits only one target; a
 				// ladybug hit does not stop the loop.
-				if(col.tag == CommonData.ENTITY_TAGS[(int)E_ENTITY_TAGS.E_ENTITY_TAGS_MUSHROOM])
+				if(col.tag == CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_MUSHROOM])
 				{
 					Vector3 mushPos = col.gameObject.transform.position;
 					
@@ -117,12 +117,12 @@ public class WellOiledLoaderBulletController : MonoBehaviour {
 						MushroomBehavior.killMushroom(col.gameObject,mIsPlayer) ;
 					KillAndDisableBullet();
 					break;
-				}else if(col.tag == CommonData.ENTITY_TAGS[(int)E_ENTITY_TAGS.E_ENTITY_TAGS_INTERRUPTINANDO]){
+				}else if(col.tag == CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_STATICOBJECT]){
 					GenericEffectRoutines.Instance.enqueueExplosion(col.gameObject.transform.position,mDesctructableObjectBlockedExplosionEffect_Prefab);
 					KillAndDisableBullet() ;
 					break;
 					
-				}else if(col.tag == CommonData.ENTITY_TAGS[(int)E_ENTITY_TAGS.E_ENTITY_TAGS_BUG] )
+				}else if(col.tag == CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_ENEMY] )
 				{
 					
 					Vector3 mushPos = col.gameObject.transform.position;
@@ -131,7 +131,7 @@ public class WellOiledLoaderBulletController : MonoBehaviour {
 					
 					break;
 				}//^-- collision with BUG ------<
-				else if( col.tag == CommonData.ENTITY_TAGS[(int)E_ENTITY_TAGS.E_ENTITY_TAGS_CENTIPEDE]){
+				else if( col.tag == CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_CENTIPEDE]){
 					
 					Vector3 mushPos = col.gameObject.transform.position;
 					MoveControl.killCentipedeSegment( col.gameObject , false ) ;
@@ -141,7 +141,7 @@ public class WellOiledLoaderBulletController : MonoBehaviour {
 					
 					
 				}//-----> end of collision with CENTIPEDE SEGMENT checks
-				else if(col.tag == CommonData.ENTITY_TAGS[(int)E_ENTITY_TAGS.E_ENTITY_TAGS_LADY_BUG])
+				else if(col.tag == CommonData.ENTITY_TAGS[(int)CommonData.TAGS.TAG_LADYBUG])
 				{				
 					GameObject ladyBugObj = col.gameObject;
 					

@@ -1,0 +1,7 @@
+/// <summary>
+/// The parameters handed to a LevelMessageHandler with its callback message name. No message
+/// carries any yet.
+/// </summary>
+public class MessageParameters
+{
+}
