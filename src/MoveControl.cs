@@ -47,6 +47,7 @@ public class MoveControl : MonoBehaviour, LadyBugDecoyFollowerInterface
 
 	private static List<Vector2Int> sSpawnPoints = new List<Vector2Int>();
 	private static int sNextSpawnPoint = 0;
+	private static bool sNextFacesLeft = false;
 	private static List<ProjectileController> sProjectiles = new List<ProjectileController>();
 	private static List<MoveControl> sSegments = new List<MoveControl>();
 	private static GnomeController sPlayerController = null;
@@ -78,6 +79,7 @@ public class MoveControl : MonoBehaviour, LadyBugDecoyFollowerInterface
 	{
 		sSpawnPoints.Clear();
 		sNextSpawnPoint = 0;
+		sNextFacesLeft = false;
 
 		EnvironmentInfo env = LevelMetaData.getEnvironment(GameLogic.CurrentLevel, GameLogic.CurrentEnvironment);
 		leftBound = env.leftBound;
@@ -208,13 +210,14 @@ public class MoveControl : MonoBehaviour, LadyBugDecoyFollowerInterface
 	}
 
 	/// <summary>
-	/// Puts the head and all its followers on one cell, facing the middle of the screen. The
-	/// followers leave the cell one by one as the head moves on.
+	/// Puts the head and all its followers on one cell. The followers leave the cell one by one
+	/// as the head moves on. Chains set down one after another face right and left in turn, so
+	/// two of them on the same spawn point take different ways.
 	/// </summary>
 	internal static void placeChain(MoveControl head, Vector2Int cell)
 	{
-		BehaviorStructs.MoveDir facing = (cell.x <= (CommonData.MOST_LEFT_COLUMN_ON_SCREEN + CommonData.MOST_RIGHT_COLUMN_ON_SCREEN) / 2) ?
-			BehaviorStructs.MoveDir.RIGHT : BehaviorStructs.MoveDir.LEFT;
+		BehaviorStructs.MoveDir facing = sNextFacesLeft ? BehaviorStructs.MoveDir.LEFT : BehaviorStructs.MoveDir.RIGHT;
+		sNextFacesLeft = !sNextFacesLeft;
 		BehaviorStructs.Crumb start = new BehaviorStructs.Crumb();
 		start.x = cell.x;
 		start.y = cell.y;
