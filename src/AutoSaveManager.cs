@@ -1804,17 +1804,17 @@ public class AutoSaveManager
 	private bool bInbatch = false;
 	
 	/// <summary>
-	/// InitLevelData runs first, so every field has a default before the file is read. After a
-	/// corrupt file is deleted, the next pass finds no file and writes those defaults out. The loop
-	/// stops after 5 passes, whatever happens.
+	/// InitLevelData runs at the start of each pass, so every field has a default before the file is
+	/// read. After a corrupt file is deleted, the next pass finds no file and writes those defaults
+	/// out. The loop stops after 5 passes, whatever happens.
 	/// </summary>
 	private void InitStream()
 	{
 		bool hasLocalSaveFileCorrupted = false;
 		int tryLoadFileCounter = 5;
-		InitLevelData();
 		do
 		{
+			InitLevelData();
 			hasLocalSaveFileCorrupted = false;
 			try
 			{

@@ -1,7 +1,7 @@
 // Stand-in for the OpenFeint Unity plugin (OpenFeint: sign-in, leaderboards, achievements). No network: nobody
-// is logged in at start; opening the dashboard logs a local user in on a later frame. Submitted high scores
-// (the best one per user and leaderboard) and unlocked achievements are kept in memory, and leaderboard queries
-// are answered from them.
+// is logged in at start; opening the dashboard logs a local user in, or the signed-in user out, on a later frame.
+// Submitted high scores (the best one per user and leaderboard) and unlocked achievements are kept in memory, and
+// leaderboard queries are answered from them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -39,8 +39,22 @@ public class OpenFeint : MonoBehaviour
 	public static void LaunchDashboard()
 	{
 		Debug.Log("OpenFeint: dashboard opened");
-		if (sLoggedIn || sLoginPending)
+		if (sLoginPending)
 		{
+			return;
+		}
+		if (sLoggedIn)
+		{
+			// A signed-in user opens the dashboard to sign out, and does so on a later frame.
+			sLoggedIn = false;
+			PluginFrameRunner.Later(delegate
+			{
+				Debug.Log("OpenFeint: " + LocalUserId + " logged out");
+				if (OnUserLoggedOut != null)
+				{
+					OnUserLoggedOut(LocalUserId);
+				}
+			});
 			return;
 		}
 		// The dashboard asks the user to sign in; the local user does so on a later frame.

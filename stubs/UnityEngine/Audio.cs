@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): AudioClip and AudioSource. No sound is played: a source is
-// "playing" from Play() until Stop(), or until its clip's length has passed when it does not loop.
+// "playing" from Play() until Stop(), or until its clip's length has passed when it does not loop. A change of
+// volume while playing is printed ("Audio: <clip> volume 0.9").
 namespace UnityEngine
 {
 	public sealed class AudioClip : Object
@@ -16,7 +17,18 @@ namespace UnityEngine
 
 		public AudioClip clip { get; set; }
 
-		public float volume { get; set; } = 1f;
+		float m_Volume = 1f;
+
+		public float volume
+		{
+			get { return m_Volume; }
+			set
+			{
+				if (value != m_Volume && isPlaying)
+					System.Console.WriteLine("Audio: " + ((object)clip == null ? "" : clip.name) + " volume " + value.ToString(System.Globalization.CultureInfo.InvariantCulture));
+				m_Volume = value;
+			}
+		}
 
 		public bool loop { get; set; }
 
