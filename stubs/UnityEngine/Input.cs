@@ -47,6 +47,11 @@ namespace UnityEngine
 		static readonly List<Event> s_GuiEvents = new List<Event>();
 		static bool s_MouseDown;
 		internal static Vector2 s_GuiPressPosition = new Vector2(-1f, -1f);
+		// A touch that begins within kMultiTapTime of the last touch's end and near it counts as the next tap.
+		const float kMultiTapTime = 0.3f, kMultiTapDistance = 50f;
+		static float s_LastTapEnd = -1f;
+		static Vector2 s_LastTapPosition;
+		static int s_LastTapCount;
 
 		public static bool multiTouchEnabled { get; set; } = true;
 
@@ -140,7 +145,9 @@ namespace UnityEngine
 			Touch touch = index >= 0 ? s_Touches[index] : new Touch();
 			if (a.kind == ActionKind.Down)
 			{
-				touch = new Touch { m_FingerId = 0, m_Position = pos, m_Phase = TouchPhase.Began, m_TapCount = 1 };
+				bool nextTap = s_LastTapEnd >= 0f && Time.realtimeSinceStartup - s_LastTapEnd <= kMultiTapTime &&
+					Vector2.Distance(pos, s_LastTapPosition) <= kMultiTapDistance;
+				touch = new Touch { m_FingerId = 0, m_Position = pos, m_Phase = TouchPhase.Began, m_TapCount = nextTap ? s_LastTapCount + 1 : 1 };
 				s_MouseDown = true;
 				s_GuiPressPosition = guiPos;
 				s_GuiEvents.Add(new Event(EventType.MouseDown) { m_MousePosition = guiPos });
@@ -158,6 +165,9 @@ namespace UnityEngine
 				else
 				{
 					touch.m_Phase = TouchPhase.Ended;
+					s_LastTapEnd = Time.realtimeSinceStartup;
+					s_LastTapPosition = pos;
+					s_LastTapCount = touch.m_TapCount;
 					s_GuiEvents.Add(new Event(EventType.MouseUp) { m_MousePosition = guiPos });
 				}
 			}
@@ -175,6 +185,7 @@ namespace UnityEngine
 			s_GuiEvents.Clear();
 			s_MouseDown = false;
 			s_GuiPressPosition = new Vector2(-1f, -1f);
+			s_LastTapEnd = -1f;
 			multiTouchEnabled = true;
 		}
 	}
