@@ -591,9 +591,8 @@ public class GnomeInventoryEditor : UIScreen, EventListener, IGnomeInventoryWeap
 						// closes. The close handler clears it again before it gives the money.
 						AutoSaveManager.Instance.ResetFirstTimeToTheWeaponStore();
 						
-						// Greys out and disables the shop while the hint is open.
-						// OnFreeGnomerosHintDialogClosed leads back to Enable through the equip
-						// hint.
+						// Greys out and disables the shop while the hint is open;
+						// OnFreeGnomerosHintDialogClosed enables it again.
 						Disable();
 					}
 					else if( AutoSaveManager.Instance.isFirstTimeHasAnyWeaponInStore() == true)
@@ -671,6 +670,7 @@ public class GnomeInventoryEditor : UIScreen, EventListener, IGnomeInventoryWeap
 		// The first-visit gift of 2500 is given only when the hint is dismissed. The equip hint
 		// then follows.
 		AutoSaveManager.Instance.giveUserMoreMoney( 2500 );
+		Enable();
 		PopupEquipHintDialog();
 		
 	}

@@ -333,12 +333,12 @@ public class InventoryItem : UILayer
 
 		if(mbNotAllowRemoved==false)
 		{
-			// Removing a weapon refunds its use cost before the save entry is reset; the layer
-			// must be topmost so touches through an overlay do nothing.
+			// Removing a weapon resets the save entry, then refunds its use cost, whose write saves
+			// both; the layer must be topmost so touches through an overlay do nothing.
 			if(miCurrentWeaponItem != -1 && TouchEventManager.GetInstance().IsLayerTheTopMost(mLayerID))
 			{
-				AutoSaveManager.Instance.giveUserMoreMoney(WeaponCostData.Instance.GetWeaponUseCost(miCurrentWeaponItem));
 				AutoSaveManager.Instance.ResetFavouriteWeapon(miSlotid);
+				AutoSaveManager.Instance.giveUserMoreMoney(WeaponCostData.Instance.GetWeaponUseCost(miCurrentWeaponItem));
 				// Setting -1 last refreshes the image and reloads the now reset ammo text.
 				CurrentWeaponItem = -1;
 			}

@@ -236,6 +236,8 @@ public class StoreItemInfoLayer : UILayer, IItemInfoLayer {
 					newUpgradeYr = newUpgradeH + 0.05f * imr;
 					imr -= newUpgradeH;
 				}
+				// The ammo panel takes the rest, below the upgrade panel when there is one.
+				lStoreItemBuyingAmmunationInfoLayer = new StoreItemBuyingAmmunationInfoLayer (new Rect (mRect.x, mRect.y + mRect.height * (r + newUpgradeYr), mRect.width, mRect.height * imr), mrefStoreItem, this);
 			} else {
 
 				// The locked panel fills all the height below the title.

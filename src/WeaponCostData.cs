@@ -6,40 +6,39 @@
 public class WeaponCostData
 {
 	private const int kUNLOCK_COST = 0;
-	private const int kAMMO_COST = 1;
 	/// <summary>
 	/// Five use costs follow, for upgrade levels 1 to 5.
 	/// </summary>
-	private const int kUSE_COST_LEVEL_1 = 2;
+	private const int kUSE_COST_LEVEL_1 = 1;
 	/// <summary>
 	/// Four upgrade costs follow, for going from level 1 to 2 up to level 4 to 5.
 	/// </summary>
-	private const int kUPGRADE_COST_LEVEL_1 = 7;
+	private const int kUPGRADE_COST_LEVEL_1 = 6;
 
 	// One row per E_WEAPON_TYPE_ORDERED entry, in coins:
-	// unlock, ammo, use at level 1..5, upgrade from level 1..4
+	// unlock, use at level 1..5, upgrade from level 1..4
 	private static int[][] kWeaponCosts = {
-		new int[] {1000, 25,  150, 300, 450, 600, 750,   500, 1000, 1500, 2000}, // Mini Me turret
-		new int[] {   0, 10,   25,  50,  75, 100, 125,   250,  500,  750, 1000}, // Seed sac
-		new int[] { 800, 20,  100, 200, 300, 400, 500,   400,  800, 1200, 1600}, // GM sunflower
-		new int[] { 800, 20,  100, 200, 300, 400, 500,   400,  800, 1200, 1600}, // GM snapdragon
-		new int[] { 600, 15,   75, 150, 225, 300, 375,   300,  600,  900, 1200}, // GM bramble patch
-		new int[] { 800, 20,  100, 200, 300, 400, 500,   400,  800, 1200, 1600}, // Snow plant
-		new int[] {1200, 30,  150, 300, 450, 600, 750,   500, 1000, 1500, 2000}, // Gnome beam turret
-		new int[] { 500, 15,   75, 150, 225, 300, 375,   300,  600,  900, 1200}, // Clock not work
-		new int[] {1500, 35,  200, 400, 600, 800, 1000,  600, 1200, 1800, 2400}, // Maxi Me
-		new int[] { 400, 15,   75, 150, 225, 300, 375,   300,  600,  900, 1200}, // Mercury fly trap
-		new int[] { 600, 15,   75, 150, 225, 300, 375,   300,  600,  900, 1200}, // Ladybug decoy
-		new int[] {1000, 25,  150, 300, 450, 600, 750,   500, 1000, 1500, 2000}, // Mushroom man
-		new int[] { 800, 20,  100, 200, 300, 400, 500,   400,  800, 1200, 1600}, // Well oiled loader
-		new int[] { 500, 15,  100, 200, 300, 400, 500,   400,  800, 1200, 1600}, // Volatile power supply
-		new int[] { 600, 20,  100, 200, 300, 400, 500,   400,  800, 1200, 1600}, // Beam splitter
-		new int[] { 600, 15,  100, 200, 300, 400, 500,   400,  800, 1200, 1600}, // Rubber bullets
-		new int[] { 800, 20,  150, 300, 450, 600, 750,   500, 1000, 1500, 2000}, // Fire spewer
-		new int[] { 250, 10,   50, 100, 150, 200, 250,   250,  500,  750, 1000}, // Grenade bomb
-		new int[] { 600, 15,  100, 200, 300, 400, 500,   400,  800, 1200, 1600}, // Fire tosser
-		new int[] {1500, 40,  200, 400, 600, 800, 1000,  600, 1200, 1800, 2400}, // DDT air strike
-		new int[] {1000, 50,  150, 300, 450, 600, 750,   500, 1000, 1500, 2000}, // Phoenix stone
+		new int[] {1000,  150, 300, 450, 600, 750,   500, 1000, 1500, 2000}, // Mini Me turret
+		new int[] {   0,   25,  50,  75, 100, 125,   250,  500,  750, 1000}, // Seed sac
+		new int[] { 800,  100, 200, 300, 400, 500,   400,  800, 1200, 1600}, // GM sunflower
+		new int[] { 800,  100, 200, 300, 400, 500,   400,  800, 1200, 1600}, // GM snapdragon
+		new int[] { 600,   75, 150, 225, 300, 375,   300,  600,  900, 1200}, // GM bramble patch
+		new int[] { 800,  100, 200, 300, 400, 500,   400,  800, 1200, 1600}, // Snow plant
+		new int[] {1200,  150, 300, 450, 600, 750,   500, 1000, 1500, 2000}, // Gnome beam turret
+		new int[] { 500,   75, 150, 225, 300, 375,   300,  600,  900, 1200}, // Clock not work
+		new int[] {1500,  200, 400, 600, 800, 1000,  600, 1200, 1800, 2400}, // Maxi Me
+		new int[] { 400,   75, 150, 225, 300, 375,   300,  600,  900, 1200}, // Mercury fly trap
+		new int[] { 600,   75, 150, 225, 300, 375,   300,  600,  900, 1200}, // Ladybug decoy
+		new int[] {1000,  150, 300, 450, 600, 750,   500, 1000, 1500, 2000}, // Mushroom man
+		new int[] { 800,  100, 200, 300, 400, 500,   400,  800, 1200, 1600}, // Well oiled loader
+		new int[] { 500,  100, 200, 300, 400, 500,   400,  800, 1200, 1600}, // Volatile power supply
+		new int[] { 600,  100, 200, 300, 400, 500,   400,  800, 1200, 1600}, // Beam splitter
+		new int[] { 600,  100, 200, 300, 400, 500,   400,  800, 1200, 1600}, // Rubber bullets
+		new int[] { 800,  150, 300, 450, 600, 750,   500, 1000, 1500, 2000}, // Fire spewer
+		new int[] { 250,   50, 100, 150, 200, 250,   250,  500,  750, 1000}, // Grenade bomb
+		new int[] { 600,  100, 200, 300, 400, 500,   400,  800, 1200, 1600}, // Fire tosser
+		new int[] {1500,  200, 400, 600, 800, 1000,  600, 1200, 1800, 2400}, // DDT air strike
+		new int[] {1000,  150, 300, 450, 600, 750,   500, 1000, 1500, 2000}, // Phoenix stone
 	};
 
 	private static WeaponCostData _instance = null;
@@ -110,11 +109,12 @@ public class WeaponCostData
 	}
 
 	/// <summary>
-	/// Price of one ammo purchase; BuyWeaponWithId multiplies it by the count bought.
+	/// Price of one ammo purchase: the use cost, which the ammo panel shows per ammo;
+	/// BuyWeaponWithId multiplies it by the count bought.
 	/// </summary>
 	public int GetWeaponAmmoCost (int weaponId)
 	{
-		return kWeaponCosts[FindWeaponIndexFrom (weaponId)][kAMMO_COST];
+		return GetWeaponUseCost (weaponId);
 	}
 
 	/// <summary>
