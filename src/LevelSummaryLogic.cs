@@ -994,7 +994,7 @@ public partial class LevelSummaryLogic : MonoBehaviour
         switch (liState)
         {
             case EndLevelStates.kSTST_WaitFadein_LoadGame:
-                GameObject obj = GameObject.Find("fade");
+                GameObject obj = GameObject.Find("Fade");
 
                 // obj is null if the fade object is already destroyed
                 if (obj == null)  
