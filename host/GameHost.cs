@@ -3,6 +3,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.StandIn;
 
@@ -16,6 +17,8 @@ public static class GameHost
 		Player.FrameStep = 1f / 30f;
 		Player.AssetsPath = FindAssets();
 		UnityEngine.Random.seed = 1;
+		// The bugs draw from their own System.Random (BugsBehavior.random); seeded too, so a run can be repeated.
+		typeof(BugsBehavior).GetField("random", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new System.Random(1));
 		Scenes.Register();
 		Prefabs.Register();
 	}

@@ -1828,22 +1828,31 @@ public class Environment
         aBytes2Float.Byte3 = dataArray[currentIndex ++];
         aeInfo.fMushroomGrowthPercentage = aBytes2Float.floatValue / 100f;
 
-        // Star scores are read here as 16-bit values, while initalLevelData reads the same fields
-        // as 32-bit ints.
+        // Star scores are 32-bit little-endian ints, as initalLevelData reads them.
         aeInfo.aStarRequiringScore[0] = dataArray[currentIndex ++];
         aeInfo.aStarRequiringScore[0] += dataArray[currentIndex ++] * 256;
+        aeInfo.aStarRequiringScore[0] += dataArray[currentIndex ++] * 65536;
+        aeInfo.aStarRequiringScore[0] += dataArray[currentIndex ++] * 16777216;
 
         aeInfo.aStarRequiringScore[1] = dataArray[currentIndex ++];
         aeInfo.aStarRequiringScore[1] += dataArray[currentIndex ++] * 256;
+        aeInfo.aStarRequiringScore[1] += dataArray[currentIndex ++] * 65536;
+        aeInfo.aStarRequiringScore[1] += dataArray[currentIndex ++] * 16777216;
 
         aeInfo.aStarRequiringScore[2] = dataArray[currentIndex ++];
         aeInfo.aStarRequiringScore[2] += dataArray[currentIndex ++] * 256;
+        aeInfo.aStarRequiringScore[2] += dataArray[currentIndex ++] * 65536;
+        aeInfo.aStarRequiringScore[2] += dataArray[currentIndex ++] * 16777216;
 
         aeInfo.aStarRequiringScore[3] = dataArray[currentIndex ++];
         aeInfo.aStarRequiringScore[3] += dataArray[currentIndex ++] * 256;
+        aeInfo.aStarRequiringScore[3] += dataArray[currentIndex ++] * 65536;
+        aeInfo.aStarRequiringScore[3] += dataArray[currentIndex ++] * 16777216;
 
         aeInfo.aStarRequiringScore[4] = dataArray[currentIndex ++];
         aeInfo.aStarRequiringScore[4] += dataArray[currentIndex ++] * 256;
+        aeInfo.aStarRequiringScore[4] += dataArray[currentIndex ++] * 65536;
+        aeInfo.aStarRequiringScore[4] += dataArray[currentIndex ++] * 16777216;
 
         AutoSaveManager.Instance.setLevelWaves(levelId, environmentId, aeInfo.iNumberOfWaves);       
     }

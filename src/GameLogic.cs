@@ -1254,7 +1254,7 @@ public class GameLogic : MonoBehaviour, EventListener
 
         if (PlatformUtility.IsHighPerformanceDevice())
         {
-            GameObject renderCamera = GameObject.Find("RenderCamera");
+            GameObject renderCamera = GameObject.Find("Render Camera");
             if (renderCamera == null)
             {
                 HUDController.InitialRenderToTargetForWholeScreen();
@@ -1664,9 +1664,9 @@ public class GameLogic : MonoBehaviour, EventListener
 
         string strIngameTexture = ResourceManager.Instance.GetIngameTexturePath(srefTexture.name);
 
-        // An empty path means the texture has no high-resolution version, so the current texture
-        // is kept.
-        if (strIngameTexture.Length > 0)
+        // A missing or empty path means the texture has no high-resolution version, so the current
+        // texture is kept.
+        if (!string.IsNullOrEmpty(strIngameTexture))
         {
             refMeshRenderer.sharedMaterial.mainTexture = PlatformUtility.HiresResourceLoadForPlatform("2XTextures/" + strIngameTexture) as Texture2D;
         }
@@ -1789,7 +1789,7 @@ public class GameLogic : MonoBehaviour, EventListener
 
         string strIngameTexture = ResourceManager.Instance.GetIngameTexturePath(srefTexture.name);
 
-        if (strIngameTexture.Length > 0)
+        if (!string.IsNullOrEmpty(strIngameTexture))
         {
             _material.mainTexture = PlatformUtility.HiresResourceLoadForPlatform("2XTextures/" + strIngameTexture) as Texture2D;
         }

@@ -543,7 +543,7 @@ public class WeaponsManager : MonoBehaviour
 		//---------------------------------------------------------------
 		// Return if it is in mid-stage.
 		//---------------------------------------------------------------
-		GameObject fade = GameObject.Find("fade");
+		GameObject fade = GameObject.Find("Fade");
 		if (fade != null) return;
 		
 		HUDController hud = (HUDController) GameLogic.HUD.GetComponent<HUDController>();
