@@ -205,8 +205,7 @@ public static class Prefabs
 			logic.Spider.GetComponent<Spider>().SpiderWebPrefab = Quad("SpiderWeb", "SpiderWeb");
 			logic.Spider.GetComponent<Spider>().SpiderWebPrefab.AddComponent<SpiderWeb>();
 			logic.Flea = Bug<Flea>("Flea", 1, "shadow");
-			// There is no fly class: the fly carries the base BugsBehavior that every bug is reached through.
-			logic.Fly = Bug<BugsBehavior>("Fly", 1);
+			logic.Fly = Bug<Fly>("Fly", 2);
 			logic.Botfly = Bug<BotFly>("Botfly", 3);
 			logic.Botfly.GetComponent<BotFly>().BotFlyEggPrefab = BotFlyEgg();
 			logic.BotflyLarva = BotFlyLarva();

@@ -649,7 +649,6 @@ public class GnomeController : MonoBehaviour
         Vector3 screenpos = UnityEngine.Camera.mainCamera.WorldToScreenPoint(pos);
 
         int score = CommonData.getScoreByTypeAndIndex(targetType,  scoreField(screenpos));
-		GameLogic.sGameLogic.AddScore(score);
         int gainedEXPPoints = CommonData.getEXPPointByType(targetType);
         // The active XP multiplier triples experience only; the score is not affected. For
         // example, 10 XP becomes 30.
@@ -658,8 +657,7 @@ public class GnomeController : MonoBehaviour
             gainedEXPPoints *= 3;
         }
         GameLogic.sGameLogic.AddEXPPoint(gainedEXPPoints);
-		// The score was already added above. This call adds it a second time through
-		// AddDirectoryScoreToPlayer, which also shows the floating text.
+		// AddDirectoryScoreToPlayer adds the score and shows the floating text.
 		AddDirectoryScoreToPlayer(pos, score);
     }
 
