@@ -1,0 +1,194 @@
+// Tests of the rules the jobs rest on, run in-process (see InProcess.cs).
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+[Collection("InProcess")]
+public class RulesTests
+{
+	// Level file (shared/GAME.md §3.4) and weapon stats file (§3.5): the main menu's reader (setTotalWaves) gets the
+	// waves, lives, growth and the 32-bit star scores as written, and keeps the waves in the profile; a file whose
+	// stored length is not its own length is refused: both level readers throw, the weapon file loads as nothing.
+	[Fact]
+	public void DataFilesReadBackAsWrittenAndAWrongLengthIsRefused()
+	{
+		InProcess.Start();
+		int[] stars = { 1000, 2000, 3000, 40000, 70000 };
+		EnvironmentInfo env = LevelMetaData.getEnvironment(0, 0);
+		string levelFile = Path.GetFileName(env.environmentMetaFilePath) + ".bytes";
+
+		File.WriteAllBytes(Path.Combine(InProcess.UseOwnData(), levelFile), LevelFile(stars, 0));
+		global::Environment.setTotalWaves(0, 0);
+		Assert.Equal(4, env.iNumberOfWaves);
+		Assert.Equal(2, env.iNumberOfPlayerLives);
+		Assert.Equal(0.25f, env.fMushroomGrowthPercentage);
+		Assert.Equal(stars, env.aStarRequiringScore);
+		Assert.Equal(4, AutoSaveManager.Instance.getLevelWaves(0, 0));
+
+		string data = InProcess.UseOwnData();
+		File.WriteAllBytes(Path.Combine(data, levelFile), LevelFile(stars, 1));
+		Assert.Throws<System.Exception>(() => global::Environment.setTotalWaves(0, 0));
+		Assert.Throws<System.Exception>(() => global::Environment.initalLevelData(0, 0, true));
+
+		File.WriteAllBytes(Path.Combine(data, "weaponsdata.bytes"), WeaponsFile(0));
+		Assert.Equal(1264, FileIOManager.LoadBinaryFile("weaponsdata").Length);
+		data = InProcess.UseOwnData();
+		File.WriteAllBytes(Path.Combine(data, "weaponsdata.bytes"), WeaponsFile(1));
+		Assert.Null(FileIOManager.LoadBinaryFile("weaponsdata"));
+	}
+
+	// The store's prices (WeaponCostData): every weapon type finds its own row (its E_WEAPON_TYPE_ORDERED entry by
+	// name, as WeaponsManager maps them), an unknown type none. An upgrade (AutoSaveManager.UpgradeWeaponById) is
+	// refused without the coins, charges the price of the current level, raises the use cost (a locked weapon shows
+	// the level-1 use cost), and stops at level 5.
+	[Fact]
+	public void UpgradesChargeTheirPriceAndRaiseTheUseCostUpToLevelFive()
+	{
+		InProcess.Start();
+		for (int type = 0; type < (int)E_WEAPON_TYPES.E_WEAPON_TOTALMAX; type++)
+		{
+			string name = type == 0 ? "E_WEAPON_MINIME_TURRET" : ((E_WEAPON_TYPES)type).ToString();
+			Assert.Equal((int)System.Enum.Parse<E_WEAPON_TYPE_ORDERED>(name), WeaponCostData.FindWeaponIndexFrom(type));
+		}
+		Assert.Equal(-1, WeaponCostData.FindWeaponIndexFrom((int)E_WEAPON_TYPES.E_WEAPON_NOTDEFINED));
+		Assert.Equal(-1, WeaponCostData.FindWeaponIndexFrom((int)E_WEAPON_TYPES.E_CARROT_WEAPON));
+
+		const int kGrenade = (int)E_WEAPON_TYPES.E_WEAPON_GRENADE_BOMB;
+		WeaponCostData prices = WeaponCostData.Instance;
+		AutoSaveManager save = AutoSaveManager.Instance;
+		int lockedUseCost = prices.GetWeaponUseCost(kGrenade);
+		save.UnlockWeaponByIdForFree(kGrenade);
+		Assert.Equal(lockedUseCost, prices.GetWeaponUseCost(kGrenade));
+		Assert.False(save.UpgradeWeaponById(kGrenade));
+		Assert.Equal(1, save.GetWeaponCurrentLevel(kGrenade));
+
+		save.giveUserMoreMoney(100000);
+		for (int level = 1; level < 5; level++)
+		{
+			int coins = save.getTotalCoin();
+			int useCost = prices.GetWeaponUseCost(kGrenade);
+			int price = prices.GetWeaponUpgradeCost(kGrenade, level);
+			Assert.True(save.UpgradeWeaponById(kGrenade));
+			Assert.Equal(coins - price, save.getTotalCoin());
+			Assert.True(prices.GetWeaponUseCost(kGrenade) > useCost);
+		}
+		Assert.False(save.UpgradeWeaponById(kGrenade));
+		Assert.Equal(5, save.GetWeaponCurrentLevel(kGrenade));
+	}
+
+	// An achievement is unlocked once: the first unlock sets its flag in the save and queues its popup; once held, a
+	// new session's unlock queues nothing. Veteran Gnome takes 1000 defeated waves.
+	[Fact]
+	public void AnAchievementIsUnlockedOnceAndVeteranGnomeTakesAThousandWaves()
+	{
+		string savePath = InProcess.Start();
+		AchievementManager achievements = AchievementManager.Instance;
+		AchievementManager.unlockAchievement("", ACHIEVEMENT_TYPES.ACHIEVEMENT_GARDEN_DEFENDER);
+		Assert.False(achievements.IsAchievementPopupQueueEmpty());
+		using (BinaryReader reader = new BinaryReader(File.OpenRead(savePath)))
+		{
+			reader.BaseStream.Seek(2468 + 2 * (int)ACHIEVEMENT_TYPES.ACHIEVEMENT_GARDEN_DEFENDER, SeekOrigin.Begin);
+			Assert.Equal(1, reader.ReadInt16());
+		}
+		achievements.ResetAchievementForSession();
+		AchievementManager.unlockAchievement("", ACHIEVEMENT_TYPES.ACHIEVEMENT_GARDEN_DEFENDER);
+		Assert.True(achievements.IsAchievementPopupQueueEmpty());
+
+		AchievementManager.tryAchievementVeteranGnome(999);
+		Assert.True(achievements.IsAchievementPopupQueueEmpty());
+		Assert.False(AutoSaveManager.Instance.isAchievementAchieved((int)ACHIEVEMENT_TYPES.ACHIEVEMENT_VETERAN_GNOME));
+		AchievementManager.tryAchievementVeteranGnome(1000);
+		Assert.False(achievements.IsAchievementPopupQueueEmpty());
+		Assert.True(AutoSaveManager.Instance.isAchievementAchieved((int)ACHIEVEMENT_TYPES.ACHIEVEMENT_VETERAN_GNOME));
+	}
+
+	// The centipede (MoveControl) on the first level: killing a middle segment splits the chain there, and the
+	// segment behind it becomes the head of the rest; a head blocked by a mushroom steps one row down and turns back.
+	[Fact]
+	public void AKilledSegmentSplitsTheCentipedeAndAMushroomTurnsTheHeadDownARow()
+	{
+		InProcess.StartFirstLevel();
+		Player.RunFrames(40);
+		MoveControl[] chain = Player.FindAll<MoveControl>().OrderBy(s => int.Parse(s.name.Split('_')[2])).ToArray();
+		Assert.True(chain.Length > 5);
+
+		MoveControl.killCentipedeSegment(chain[3].gameObject, false);
+		Assert.True(chain[0].isHead());
+		Assert.Null(chain[2].follower);
+		Assert.True(chain[4].isHead());
+		Assert.Same(chain[4], chain[5].leader);
+
+		Vector2Int start = chain[4].getFollowerGoal();
+		Assert.Equal(BehaviorStructs.MoveDir.RIGHT, chain[4].getMovingDirection());
+		Assert.NotNull(MushroomBehavior.dropMushroom(start.x + 3, start.y, Quaternion.identity));
+		for (int i = 0; i < 60 && chain[4].getFollowerGoal().y == start.y; i++)
+			Player.RunFrame();
+		Assert.Equal(new Vector2Int(start.x + 2, start.y - 1), chain[4].getFollowerGoal());
+		Assert.Equal(BehaviorStructs.MoveDir.LEFT, chain[4].getMovingDirection());
+	}
+
+	// The survival multiplier on the first level, the gnome standing still until the bugs get it: it grows by 0.1
+	// after each 10 s of play, and a death drops it back to 1.0 while the level keeps the best reached.
+	[Fact]
+	public void SurvivalMultiplierGrowsEveryTenSecondsAndDeathResetsIt()
+	{
+		GameLogic game = InProcess.StartFirstLevel();
+		GnomeController gnome = GameLogic.sGnomeController;
+		float multiplier = 1f, best = 1f, lastStep = Time.time;
+		int lives = gnome.mPlayerLifeCount;
+		bool reset = false;
+		for (int frame = 0; frame < 3000 && !reset; frame++)
+		{
+			Player.RunFrame();
+			float now = game.getCurrentSurvivalMultiplier();
+			if (gnome.mPlayerLifeCount < lives)
+			{
+				best = Mathf.Max(best, multiplier);
+				reset = multiplier > 1f;
+				Assert.Equal(1f, now);
+				Assert.Equal(best, game.GetMaxSurvivalMultiplier());
+				lives = gnome.mPlayerLifeCount;
+			}
+			else if (now != multiplier)
+			{
+				Assert.Equal(multiplier + 0.1, now, 4);
+				Assert.True(Time.time - lastStep > 9.9f, "a step after " + (Time.time - lastStep) + " s");
+				lastStep = Time.time;
+			}
+			multiplier = now;
+		}
+		Assert.True(reset, "no death after the multiplier grew");
+	}
+
+	// The plainest level (§3.4, §6): one centipede spawn tile, the centipede's bug record, one centipede start, then
+	// the settings (4 waves, 2 lives, 25% growth, these star scores); the stored length is the file's length plus
+	// lengthError.
+	static byte[] LevelFile(int[] stars, int lengthError)
+	{
+		MemoryStream stream = new MemoryStream();
+		BinaryWriter w = new BinaryWriter(stream);
+		foreach (int field in new[] { 88 + lengthError, 0, 3 * 1 + 2, 16, 13, 0, 0, 1 })
+			w.Write((ushort)field);
+		w.Write(new byte[] { 7, 1, 15 });
+		w.Write((ushort)1);
+		w.Write((byte)28); w.Write(1f); w.Write((byte)1); w.Write((byte)1); w.Write(0f); w.Write((byte)1); w.Write(0f);
+		w.Write((byte)10); w.Write((byte)15); w.Write((byte)1); w.Write((ushort)0); w.Write(1f); w.Write(0.1f);
+		w.Write((ushort)4); w.Write((ushort)2); w.Write(25f);
+		foreach (int score in stars)
+			w.Write(score);
+		w.Write(120); w.Write(1f);
+		w.Write((ushort)0);
+		return stream.ToArray();
+	}
+
+	// 21 weapons x 5 levels of {life, scale, rate} after the length and version fields.
+	static byte[] WeaponsFile(int lengthError)
+	{
+		byte[] file = new byte[4 + 21 * 60];
+		System.BitConverter.GetBytes((ushort)(file.Length + lengthError)).CopyTo(file, 0);
+		file[2] = 1;
+		return file;
+	}
+}
