@@ -969,16 +969,15 @@ public class GameLogic : MonoBehaviour, EventListener
     public void OnEndWave(object sender, BugEventArgs e)
     {
         float fAchivementDelay = 0.0f;
-        // A wave cleared in under 4 s of play earns a 1000 point bonus. mfQuickWaveTime is reset
-        // only inside this branch, so after a slow wave the time keeps adding up and that level
-        // can get no more quick waves.
+        // A wave cleared in under 4 s of play earns a 1000 point bonus; the next wave is timed
+        // from zero.
         if (mfQuickWaveTime < 4.0f)
         {
             DebugLogger.DEBUG_INFO("Quick wave happens");
             sGnomeController.AddDirectoryScoreToPlayer(Gnome.transform.position, 1000);
-            this.mfQuickWaveTime = 0.0f;
             ++iQuickWaveCnt;
         }
+        this.mfQuickWaveTime = 0.0f;
         this.mUserProfile.iWaveDefeated ++;
         // The first achievement starts with no delay; any further achievement unlocked in this
         // call waits about 3.3 s longer, so their popups come one after another.
