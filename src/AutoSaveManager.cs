@@ -1144,6 +1144,14 @@ public class AutoSaveManager
 	
 	public void unlockAllLevels()
 	{
+		for (int iLevel = 0; iLevel < LevelMetaData.getLevelCount(); iLevel++)
+		{
+			for (int iEnv = 0; iEnv < LevelMetaData.getEnvironmentsCountForLevel(iLevel); iEnv++)
+			{
+				unlockLevel(iLevel, iEnv, true);
+			}
+		}
+		EventsManager.Instance.InvokeBroadCastEvent(E_EVENT_TYPES.LEVEL_ITEM_NEED_UPDATE_EVENT);
 	}
 
 	/// <summary>

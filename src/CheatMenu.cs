@@ -197,7 +197,7 @@ public class CheatMenu : UILayer
 		if( PlatformUtility.GUI_Button(new Rect(mRect.x, mRect.y + mRect.height - kTotalHeight + 380, mRect.width, 50),"Fight Everywhere", mrefButtonStyle))
 		{
 			//Unlock all level
-			AutoSaveManager.Instance.unlockAllLevel();
+			AutoSaveManager.Instance.unlockAllLevels();
 			
 			//Update UI
 			if(isInGameState == false)

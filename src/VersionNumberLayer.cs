@@ -19,5 +19,6 @@ public class VersionNumberLayer : UILayer
 	
 	public override void OnDraw (UnityEngine.Rect parentRect, UnityEngine.Vector2 v2Offset)
 	{
+		GUI.Label(mRect, sVersionNumber);
 	}
 }

@@ -27,6 +27,17 @@ public class LevelSelectionTests
 		Assert.False(Unlocked(poor, 1));
 	}
 
+	// J21: a double tap in the level page's corner (bottom right on screen: Touch.position counts from the bottom)
+	// unlocks every level in the save, and the page shows no lock.
+	[Fact]
+	public void CornerDoubleTapUnlocksAllLevels()
+	{
+		GameRun run = ReturningPlayer(0f);
+		string screen = run.Play("frames 200\ntap 385 318\nframes 60\ntap 700 1000\ntap 700 1000\nframes 3\nscreen");
+		Assert.True(Unlocked(run, 1) && Unlocked(run, 2) && Unlocked(run, 3));
+		Assert.DoesNotContain("\"Buy with coins\"", screen);
+	}
+
 	// A player who has played before (so Play slides to the levels instead of opening the store) with these coins.
 	static GameRun ReturningPlayer(float coins)
 	{
