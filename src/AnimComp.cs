@@ -91,6 +91,7 @@ public class AnimComp : MonoBehaviour {
 		}
 		if (miCurAnimIdx != animIdx){
 			miCurAnimIdx = animIdx;
+			miCurFrame = aAnimList[animIdx].iStartF;
 			UpdateOneFrame(aAnimList[animIdx].iStartF);
 		}
 		
