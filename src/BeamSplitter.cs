@@ -181,7 +181,10 @@ public class BeamSplitter : BaseWeapon
     
     protected override void Start()
     {
-        mLife = 5.0f;
+        if (mLife <= 0.0f)
+        {
+            mLife = 5.0f;
+        }
         mBeamSplitterDestroyed = false;
         
         Quaternion projectileRotation = CommonData.GetQuaternionRotationFacingTowardsCamera();   
