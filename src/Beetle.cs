@@ -208,9 +208,9 @@ public class Beetle : BugsBehavior
 	public bool	isMushroom(int x, int y)	{
 		if (x > -1 && x < Environment.width && y > -1 && y < Environment.height){ 
 			if(Environment.smBlockEq == 1){
-				// When smBlockEq is 1, the y value is tested against the horizontal bounds
+				// When smBlockEq is 1, the x value is tested against the horizontal bounds
 				// leftBound and rightBound.
-				if(y >= MoveControl.rightBound || y <= MoveControl.leftBound)		return true;
+				if(x >= MoveControl.rightBound || x <= MoveControl.leftBound)		return true;
 			}
             for (int i = startBlock.y; i > 4; --i)
             {
