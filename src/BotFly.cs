@@ -38,6 +38,8 @@ public class BotFly : BugsBehavior
 
 	private float lastCollideTime = -1;
 
+    private bool headingsMirrored;
+
     void Start()
     {
         base.Start();
@@ -242,11 +244,13 @@ public class BotFly : BugsBehavior
         
 
 		// mirror collision
-		if (y < 10) {
+		if (y < 10 && !headingsMirrored) {
+			headingsMirrored = true;
 			Vector3 temp = vLeftRight[0];
 			vLeftRight[0] = -vLeftRight[1];
 			vLeftRight[1] = -temp;
-		} else if (y >= 49) {
+		} else if (y >= 49 && headingsMirrored) {
+			headingsMirrored = false;
 			Vector3 temp = vLeftRight[0];
 			vLeftRight[0] = -vLeftRight[1];
 			vLeftRight[1] = -temp;
@@ -355,7 +359,9 @@ public class BotFly : BugsBehavior
 
                 if (bestX != x + radius + 1 && Environment.hasMushroom(bestX, bestY))
                 {
-                    targetMush = Environment.getBlock(bestX, bestY).mushroom[0];
+                    targetMush = Environment.getBlock(bestX, bestY).mushroom[0] != null
+                        ? Environment.getBlock(bestX, bestY).mushroom[0]
+                        : Environment.getBlock(bestX, bestY).mushroom[1];
 
                     if (targetMush)
                     {
@@ -366,6 +372,10 @@ public class BotFly : BugsBehavior
                         Vector3 pos = transform.position; pos.y = fBugHeight; transform.position = pos;
                         wayPointList.Enqueue(goalCrumb);
                         state = State.LAYINGEGG;
+                    }
+                    else
+                    {
+                        state = State.SPRINT;
                     }
                 }
                 else
