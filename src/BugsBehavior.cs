@@ -344,16 +344,19 @@ public class BugsBehavior : MonoBehaviour, LadyBugDecoyFollowerInterface {
 		waypointHitThreshold = Environment.gridBlkSize/2.0f;
 		sqrWaypointHitThreshold = waypointHitThreshold*waypointHitThreshold;
 		
-	    // Start runs once per object, so this counts only freshly created bugs. Reused pool
+	    // Start runs once per object, so this counts only bugs not yet listed alive. Pool
 	    // objects are counted in getInactiveBugFromPool.
-	    if (aliveBugsStats.ContainsKey(BugType))
+	    if (!aliveBugs.Contains(this))
 	    {
-	        aliveBugsStats[BugType]++;
-	    } else
-	    {
-	        aliveBugsStats[BugType] = 1;
+	        if (aliveBugsStats.ContainsKey(BugType))
+	        {
+	            aliveBugsStats[BugType]++;
+	        } else
+	        {
+	            aliveBugsStats[BugType] = 1;
+	        }
+	        aliveBugs.Add(this);
 	    }
-	    aliveBugs.Add(this);
 
 		
 		if(!CommonData.OptimizeEnemies){
@@ -1244,7 +1247,7 @@ public class BugsBehavior : MonoBehaviour, LadyBugDecoyFollowerInterface {
 	
 	public static void RegisterCallbackForInsectDieEvent(float aStartingTime,WeaponEventHandler aEventHandler, int aWeaponID)
 	{
-		mOnBeforeInsectDead += aEventHandler.Invoke;
+		mOnBeforeInsectDead += aEventHandler;
 	}
 	
 	/// <summary>

@@ -114,6 +114,7 @@ public class SnowPlantTurretController : BaseWeapon
                                     BugDetectedAtLocationEventHandler,
                                     (int)E_EVENT_GENERATOR_ID.SNOW_PLANT);
       UnFreezeAllInsects();
+      BugsBehavior.mOnBeforeInsectDead -= OnInsectDeadEventHandler;
 
       MoveControl aCentipedeObject = null;
       for (int aIndex = 0; aIndex < mArrayofFrozenCentipedeSegmentInstances.Count; aIndex++)
