@@ -497,8 +497,11 @@ internal class CWeaponItem
 					// into the base sprite's state. It casts the enum to int, so the enum order
 					// must match the sprite's state order.
 					mrefUISprite.state = (int)meWeaponItemState;
-					mrefNoIconUISprite.hidden = true;
-					mrefDragableIconUISprite.hidden = true;
+					if (mWidgetTouchBehaviour == 1)
+					{
+						mrefNoIconUISprite.hidden = true;
+						mrefDragableIconUISprite.hidden = true;
+					}
 				}
 				else
                 {
