@@ -313,7 +313,7 @@ public class CentipedeSpawnStrategy : BaseStrategy
 	}
 	
 	/// <summary>
-	/// An extra head is its own group, three segments long, but its group dies after one segment.
+	/// An extra head is its own group, three segments long, and its group dies with its last segment.
 	/// </summary>
 	public void spawnExtraHead()
 	{
@@ -321,7 +321,7 @@ public class CentipedeSpawnStrategy : BaseStrategy
 		centipedeObj.GetComponent<MoveControl>().groupid = iGroupCount;
 		CreateCentipede cent = centipedeObj.GetComponent<CreateCentipede>();
 		cent.numberOfSegments = 3;
-		groupindexes[iGroupCount] = new groupInfo(1);
+		groupindexes[iGroupCount] = new groupInfo(cent.numberOfSegments);
 		cent.InitialCentipede(iGroupCount++, new MoveControl.DieEventHandler(OnCentipedeDie));
 		cent.enableCentipedes();
 		// Heads paid from initialExtraHeads do not add to the live count, so they do not hold off

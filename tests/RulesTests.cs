@@ -1,6 +1,7 @@
 // Tests of the rules the jobs rest on, run in-process (see InProcess.cs).
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -127,6 +128,26 @@ public class RulesTests
 			Player.RunFrame();
 		Assert.Equal(new Vector2Int(start.x + 2, start.y - 1), chain[4].getFollowerGoal());
 		Assert.Equal(BehaviorStructs.MoveDir.LEFT, chain[4].getMovingDirection());
+	}
+
+	// An extra head (CentipedeSpawnStrategy.spawnExtraHead, three segments) on the first level: shooting down all
+	// three of its segments counts one centipede killed, not three.
+	[Fact]
+	public void AnExtraHeadShotDownCountsOneCentipedeKill()
+	{
+		GameLogic game = InProcess.StartFirstLevel();
+		Player.RunFrames(40);
+		CentipedeSpawnStrategy strategy = (CentipedeSpawnStrategy)typeof(CentipedeSpawnStrategy)
+			.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		int kills = game.GenericUserProfile.iCentipedeKilled;
+		strategy.spawnExtraHead();
+		int group = Player.FindAll<MoveControl>().Max(s => s.groupid);
+		MoveControl[] extraHead = Player.FindAll<MoveControl>().Where(s => s.groupid == group).ToArray();
+		Assert.Equal(3, extraHead.Length);
+
+		foreach (MoveControl segment in extraHead)
+			MoveControl.killCentipedeSegment(segment.gameObject, false, true);
+		Assert.Equal(kills + 1, game.GenericUserProfile.iCentipedeKilled);
 	}
 
 	// The survival multiplier on the first level, the gnome standing still until the bugs get it: it grows by 0.1
