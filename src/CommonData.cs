@@ -1608,6 +1608,7 @@ public class CommonData
         int tLength = sItemsForXP.GetLength(0);//we know which index will we get before running following code.
         int tResult = 0;
         int tOldItemIndex = 0;
+        int tLastPaidThreshold = 0;
         for(; tOldItemIndex < tLength; tOldItemIndex ++)
         {
             if(aOldXP >= sItemsForXP[tOldItemIndex].xpThreshold)
@@ -1638,15 +1639,15 @@ public class CommonData
                 break;
             }
             tResult += sItemsForXP[tOldItemIndex].amount;
+            tLastPaidThreshold = sItemsForXP[tOldItemIndex].xpThreshold;
             ++tOldItemIndex;
         }
 
-        // aXPThreshold is left untouched when nothing was earned. Otherwise tOldItemIndex - 1 is
-        // the last entry checked. Because the loop breaks only on a MONEY entry, that is always
-        // the last MONEY entry paid.
+        // aXPThreshold is left untouched when nothing was earned. Otherwise it is set to the
+        // threshold of the last MONEY entry paid.
         if(tResult > 0)
         {
-            aXPThreshold = sItemsForXP[tOldItemIndex - 1].xpThreshold;
+            aXPThreshold = tLastPaidThreshold;
         }
 
         return tResult;
