@@ -49,7 +49,7 @@ public class DDTAirStrike : BaseWeapon {
 		mAiroplaneInitialPosition3D = mAiroplanePosition3D;
 		
 		Vector3 cameraForwardVector = Camera.mainCamera.transform.forward.normalized;
-		mAirPlaneDirectionUnitVector = new Vector3( Mathf.Cos(Mathf.Rad2Deg*0),0,Mathf.Sin(45)).normalized;
+		mAirPlaneDirectionUnitVector = (mAiroplaneFinalPosition3D - mAiroplanePosition3D).normalized;
 		mLeftSideDirectionUnitVector = Vector3.Cross(mAirPlaneDirectionUnitVector,Vector3.up);
 		mRightSideDirectionUnitVector = -mLeftSideDirectionUnitVector;
 		
