@@ -72,15 +72,16 @@ public class EventsManager : MonoBehaviour
 		// changed during the foreach below.
 		mbUpdating = true;
 
-		// Handlers that call InvokeEvent here add to eventsList while it is enumerated, which
-		// makes the foreach throw.
-		foreach( LocalEventArgs ea in eventsList) {
+		// Handlers that call InvokeEvent here add to eventsList; copies are enumerated, and those
+		// new events stay queued for the next frame.
+		int deliveredCount = eventsList.Count;
+		foreach( LocalEventArgs ea in eventsList.ToArray()) {
 			if(listeners.ContainsKey(ea.miType) && listeners[ea.miType] != null)
-				foreach(EventListener listener in listeners[ea.miType])
+				foreach(EventListener listener in listeners[ea.miType].ToArray())
 					listener.HandleEvent(ea.mrefEventArgs);
 
 		}
-		eventsList.Clear();
+		eventsList.RemoveRange(0, deliveredCount);
 
 		mbUpdating = false;
 
