@@ -86,6 +86,7 @@ public class UILayerFactory
         STR_ABOOT = null;
         STR_CREDITS = null;
         STR_TUTORIALS = null;
+        _sInstance = null;
     }
 }
 
