@@ -223,9 +223,8 @@ public class FEWeaponInventoryLayer : UIScreen
 
 	public int GetOffset()
 	{
-		// Target plus current plus drag. Callers that need the drawn position use currentOffset +
-		// dragOffset directly.
-		return mfTargetOffset + currentOffset + dragOffset;
+		// Current plus drag, which is the drawn position of the panel.
+		return currentOffset + dragOffset;
 	}
 
 
