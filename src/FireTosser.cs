@@ -317,6 +317,7 @@ public class FireTosser : MonoBehaviour
 		ReleaseCenipedeBlockArea();
 		
 		mArrayOfSavedEnvironmentObjects = null;
+		mWeaponEffectStarted = false;
 		mDamageTimer = null;
 		FireTosserExplosion lFireTosserExplosionController = mExplosionAndBurnInstance.GetComponent<FireTosserExplosion>();
 

@@ -152,7 +152,7 @@ public class GMSnapDragon : BaseWeapon {
 		// Keeps BaseWeapon's per-frame logic running before the weapon's own work.
 		base.Update();
 		//Apply Damage on Mushrooms in snap dragon turret area every two seconds
-		if(mDamageTimer.GetElapsedTimeFromStart() > mTimeIntervalBetweenApplyDamage)
+		if(mDamageTimer != null && mDamageTimer.GetElapsedTimeFromStart() > mTimeIntervalBetweenApplyDamage)
 		{
 			ApplyDamageOnMushrooms();		
 			mDamageTimer.ResetTimer();

@@ -113,7 +113,7 @@ public class SeedsOfAC : BaseWeapon
 	protected override void Update () 
 	{
       base.Update();
-      if (mDamageTimer.GetElapsedTimeFromStart() > mTimeIntervalBetweenApplyDamage ) 
+      if (mDamageTimer != null && mDamageTimer.GetElapsedTimeFromStart() > mTimeIntervalBetweenApplyDamage ) 
       {
          ApplyDamageOnMushrooms();
          mDamageTimer.ResetTimer();
