@@ -36,7 +36,6 @@ public class FlameburningController : FxEffectBase
 				new Color(FlameLightmapColor.r, FlameLightmapColor.g, FlameLightmapColor.b, LightmapBaseAlpha / 255f));
 		}
 
-		mToDestroy = false;
 		mIsEffDone = false;
 
 	}
