@@ -1617,6 +1617,7 @@ public class GameLogic : MonoBehaviour, EventListener
         // clear instances
         BugsBehavior.DestroyBugPool();
         MushroomBehavior.DestroyMushroomPool();
+        inPauseResumeCoroutine = false;
 
         _sInstanceHUDElementInst = null;
     }
