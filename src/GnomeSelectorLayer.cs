@@ -169,12 +169,12 @@ public class GnomeSelectorLayer : UIHorizontalScrollScreen
 
     public override void OnProcess()
     {
-        // Compares against page−1 but then stores the page itself. The stored id is therefore one
+        // Compares against page+1 and stores page+1. The stored id is therefore one
         // higher than the page, matching the decrement in Init; the value written to iCurrentGnome
         // also makes the next check false while the page is unchanged.
-        if (this.iCurrentGnome != this.getCurrentPage() - 1)
+        if (this.iCurrentGnome != this.getCurrentPage() + 1)
         {
-            this.iCurrentGnome = this.getCurrentPage();
+            this.iCurrentGnome = this.getCurrentPage() + 1;
             DebugLogger.DEBUG_INFO("Pick up gnome: " + this.iCurrentGnome);
             AutoSaveManager.Instance.mUserProfile.iGnomeCharacterID = this.iCurrentGnome;
         }

@@ -1285,7 +1285,7 @@ public class UILogic : MonoBehaviour, EventListener
                 // The chosen gnome is saved before loading, so the level reads the new choice.
                 UserProfile UserDataInOut = new UserProfile();
                 AutoSaveManager.Instance.getUserProfile(ref UserDataInOut);
-                UserDataInOut.iGnomeCharacterID = lGnomeSelectorLayer.GetCurrentCharacterIdx();
+                UserDataInOut.iGnomeCharacterID = lGnomeSelectorLayer.GetCurrentCharacterIdx() + 1;
                 AutoSaveManager.Instance.saveUserProfile(ref UserDataInOut);
             }
             mUIStatemanager.SetNextState(18);
