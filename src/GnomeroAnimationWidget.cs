@@ -44,16 +44,21 @@ public class GnomeroAnimationWidget : PopupDialog_Old
     }
 
     /// <summary>
-    /// Only the scale-up time is recalculated, now to a third. The other phases and mfLastseg keep
-    /// the values from the constructor.
+    /// Recalculates the phases, direction and distance the same way as the constructor.
     /// </summary>
     public void ResetStartPosition(Vector2 startpos ,float _lastTime)
     {
         mTotalTimer = mTimer = _lastTime;
         mfScale = 1.0f;
 
-        mfScaleUpTime = mTotalTimer / 3;
+        mfScaleUpTime = mTotalTimer / 5;
+        mfScaleDownAndMoveTime = mTotalTimer  * 3 / 5;
+        mfLastseg = mTotalTimer - (mfScaleUpTime+mfScaleDownAndMoveTime);
         mv2FromPos = new Vector2(startpos.x, startpos.y);
+        mv2CurrentPos = new Vector2(startpos.x, startpos.y);
+        mv2Normed = mv2ToPos - mv2FromPos;
+        mfDistance = mv2Normed.magnitude;
+        mv2Normed.Normalize();
 
     }
 	private void Init()
@@ -76,9 +81,9 @@ public class GnomeroAnimationWidget : PopupDialog_Old
 			tempColor.r = saveOldColor.r;
 			tempColor.g = saveOldColor.g;
 			tempColor.b = saveOldColor.b;
-			// In the last segment, alpha climbs from 0 to 1 as the elapsed time goes past the
+			// In the last segment, alpha falls from 1 to 0 as the elapsed time goes past the
 			// first two phases.
-			tempColor.a = ((mTotalTimer - mTimer) - (mfScaleUpTime+mfScaleDownAndMoveTime))/mfLastseg;
+			tempColor.a = 1.0f - ((mTotalTimer - mTimer) - (mfScaleUpTime+mfScaleDownAndMoveTime))/mfLastseg;
 			GUI.color = tempColor;
 		}
 	
@@ -98,12 +103,12 @@ public class GnomeroAnimationWidget : PopupDialog_Old
         }
         else if ((mTotalTimer - mTimer) < (mfScaleUpTime+mfScaleDownAndMoveTime))
         {
-            // This uses the remaining time, not the time spent in the phase. With 1 s total it
-            // starts near 1.2 and reaches 1.05 at the end of the move.
-            mfScale = 0.25f * ( mTimer) / mfScaleDownAndMoveTime + 1.0f;
+            // Shrinks from 1.25 back to 1.0 over the move.
+            mfScale = 0.25f * ( mTimer - mfLastseg) / mfScaleDownAndMoveTime + 1.0f;
 
             // The distance covered is (move - (remaining - up)) / move of the path. At the end of
-            // the move, remaining equals the last segment, so the icon stops before mToPos.
+            // the move, remaining equals the last segment, as long as the scale-up time, so the icon
+            // reaches mToPos.
             mv2CurrentPos = mv2FromPos + mv2Normed * mfDistance * (mfScaleDownAndMoveTime - (mTimer - mfScaleUpTime)) / mfScaleDownAndMoveTime;
         }
 		else
