@@ -22,8 +22,6 @@ public class GrenadeExplosion : FxEffectBase
 	{
 		mToDestroy = false;
 		mIsEffDone = false;
-
-		mfWeaponEffectScale = 1.0f;
 	}
 
 	/// <summary>
