@@ -339,6 +339,8 @@ public class HUDController : MonoBehaviour {
 		// Restores the active target so later rendering goes back to the screen.
 		RenderTexture.active = null;
 		renderCamera.targetTexture = null;
+		tempRT.Release();
+		Object.Destroy(tempRT);
 		// destroy the temporary camera
 		Object.Destroy(renderCamera);
 		renderCamera = null;
@@ -665,12 +667,12 @@ public class HUDController : MonoBehaviour {
         if (mListOfUnlockedItems == null)
             mListOfUnlockedItems = new List<AutoSaveManager.UpgradeRequest>();
 
+        mhEventHandler = _handle;
+
         if (AutoSaveManager.Instance.CreateListOfUpgradeRequests(currentTotalExp, ref mListOfUnlockedItems) &&
             mListOfUnlockedItems.Count > 0)
         {
             // let 's show the dialog which show what we have unlocked here.
-            mhEventHandler = _handle;
-
             GameLogic.SpeedScaleFactor = 0.0f;
 
             if (lUnlockedItemPopupDialog == null)

@@ -62,5 +62,9 @@ namespace UnityEngine
 		}
 
 		public static RenderTexture active { get; set; }
+
+		public void Release()
+		{
+		}
 	}
 }
