@@ -236,6 +236,7 @@ public class HUDElement : MonoBehaviour
 		auiSurvivalMultiplierValueText.positionFromTopLeft(0.055f, 0.2f);
 		AdjustTextScaleHUD(auiSurvivalMultiplierValueText);
 		auiSurvivalMultiplierValueText.eulerAngles = v3SurvivalMultiplierEulerRotationAngle;
+		v3SurvivalMultiplierValueTextInitialScale = auiSurvivalMultiplierValueText.scale;
 		auiSurvivalMultiplierValueScaleDownText = textBlue.addTextInstance("X1.0", 0f, 0f, 1.25f, 1, Color.yellow, UITextAlignMode.MiddleLeft, UITextVerticalAlignMode.Middle);
 		auiSurvivalMultiplierValueScaleDownText.positionFromTopLeft(0.055f, 0.2f);
 		AdjustTextScaleHUD(auiSurvivalMultiplierValueScaleDownText);

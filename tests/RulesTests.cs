@@ -183,6 +183,22 @@ public class RulesTests
 		Assert.True(reset, "no death after the multiplier grew");
 	}
 
+	// The survival multiplier on the HUD (HUDElement), first level: when it steps up to X1.1 the new value shrinks
+	// into place, and a second later the resting "X1.1" text comes back beside it; both are drawn at a visible size.
+	[Fact]
+	public void TheSteppedUpSurvivalMultiplierStaysVisibleOnTheHud()
+	{
+		GameLogic game = InProcess.StartFirstLevel();
+		for (int frame = 0; frame < 600 && game.getCurrentSurvivalMultiplier() < 1.05f; frame++)
+			Player.RunFrame();
+		Assert.Equal(1.1f, game.getCurrentSurvivalMultiplier(), 4);
+
+		Player.RunFrames(45);
+		DrawRecord[] shown = Player.Drawn.Where(record => record.Text == "X1.1").ToArray();
+		Assert.Equal(2, shown.Length);
+		Assert.All(shown, record => Assert.True(record.Rect.width > 0 && record.Rect.height > 0, "drawn as " + record));
+	}
+
 	// The plainest level (§3.4, §6): one centipede spawn tile, the centipede's bug record, one centipede start, then
 	// the settings (4 waves, 2 lives, 25% growth, these star scores); the stored length is the file's length plus
 	// lengthError.
