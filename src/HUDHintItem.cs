@@ -80,12 +80,12 @@ public class HUDHintItem : UILayer
     private void Init(int _iHudHitId)
     {
         maCurrentHintTexture = PlatformUtility.ResourceLoadForPlatform(HUDHintItem.mArrayOfHintItemResourceNames[_iHudHitId]) as Texture2D;
-        // These arrays are shared by every instance. bSet makes sure the x offset is added only
-        // once, using the first instance's rect x, and later instances reuse that shifted
-        // position.
+        // These arrays are shared by every instance, so each instance copies them and adds its
+        // own rect x to the copy.
         mTextes = HUDHintItem.kaSpecialTexts[_iHudHitId] as kaSpecialText[];
         if (mTextes != null)
         {
+            mTextes = (kaSpecialText[])mTextes.Clone();
             for (int _iIndex = 0; _iIndex < mTextes.Length; _iIndex++)
             {
                 if (!mTextes[_iIndex].bSet)
