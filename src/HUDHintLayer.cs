@@ -286,6 +286,7 @@ public class HUDHintLayer : UIHorizontalScrollLayer
         mRect.width -= kfArrowMargin * 2;
         DrawScrollingArrows();
         mRect = originalRect;
+        GUI.color = SavedColor;
 
 		#endregion
 
