@@ -117,8 +117,7 @@ public class ImageAnimator
    public bool PlayAnimationUsingSpeed(float aSpeed)
    {
       bool aIsCompleted = false;
-      Vector2 aDirection = (mDestinationPosition - mStartPosition).normalized;
-      float aDistanceToDestination = (mDestinationPosition - mStartPosition).magnitude;
+      float aDistanceToDestination = (mDestinationPosition - mCurrentPosition).magnitude;
       if (aDistanceToDestination <= 0.0f)
       {
          aIsCompleted = true;
@@ -126,8 +125,7 @@ public class ImageAnimator
       }
 
       float aDistanceToTravel = aSpeed * Time.deltaTime; 
-      Vector2 aDirectionScaledByDistance = aDirection * aDistanceToTravel;
-      mCurrentPosition = mCurrentPosition + aDirectionScaledByDistance;
+      mCurrentPosition = Vector2.MoveTowards(mCurrentPosition, mDestinationPosition, aDistanceToTravel);
 
       mTargetObject.mRect.x = mCurrentPosition.x;
       mTargetObject.mRect.y = mCurrentPosition.y;
