@@ -148,7 +148,7 @@ public class InchWorm : BugsBehavior {
 				if(randFrom0To3 < 2)
 					startBlock.x = CommonData.MOST_LEFT_COLUMN_ON_SCREEN + randFrom0To3;
 				else 
-					startBlock.x = CommonData.MOST_RIGHT_COLUMN_ON_SCREEN + randFrom0To3 - 1;
+					startBlock.x = CommonData.MOST_RIGHT_COLUMN_ON_SCREEN + randFrom0To3 - 3;
 			}
 			
 			if(!BehaviorStructs.isGap(startBlock.x, startBlock.y, BehaviorStructs.MoveDir.NONE)){

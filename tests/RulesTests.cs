@@ -199,6 +199,20 @@ public class RulesTests
 		Assert.All(shown, record => Assert.True(record.Rect.width > 0 && record.Rect.height > 0, "drawn as " + record));
 	}
 
+	// Inchworms (InchWorm) coming onto the first level: each starts on a column of the field (6 to 26), so a moment
+	// later every one is still crawling, the ones entering at the right edge too.
+	[Fact]
+	public void InchwormsStartOnTheFieldAndCrawlOn()
+	{
+		GameLogic game = InProcess.StartFirstLevel();
+		Player.RunFrames(40);
+		typeof(BugsBehavior).GetField("random", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new System.Random(1));
+		InchWorm[] worms = Enumerable.Range(0, 12)
+			.Select(i => GameLogic.InternalInstantiate(game.Inchworm, E_BUG_TYPE.BUG_INCHWORM).GetComponent<InchWorm>()).ToArray();
+		Player.RunFrames(10);
+		Assert.All(worms, worm => Assert.True(worm.gameObject.active, "a worm gone at " + worm.transform.position));
+	}
+
 	// The plainest level (§3.4, §6): one centipede spawn tile, the centipede's bug record, one centipede start, then
 	// the settings (4 waves, 2 lives, 25% growth, these star scores); the stored length is the file's length plus
 	// lengthError.
