@@ -179,8 +179,8 @@ public class LeadboardsLayer	:UIHorizontalScrollLayer
 		{
 			DebugLogger.DEBUG_INFO(E_DEBUG_LEVEL.E_DEBUG_NORMAL,string.Format("onlineLeadboards[{0}] is null",miCurrentLeadboardLevel));
 			
-			RequestLeadboardsWithLevelAndType();
 			mbRetrievingData = true;
+			RequestLeadboardsWithLevelAndType();
 
 		}
 		else
@@ -225,10 +225,10 @@ public class LeadboardsLayer	:UIHorizontalScrollLayer
 	{
 		if(onlineLeadboards[miCurrentLeadboardLevel]==null)
 		{
-			RequestLeadboardsWithLevelAndType();
-			
 			mbRetrievingData = true;
 			mfRequestTimeoutTimer=kRequestTimeoutTimer;
+			
+			RequestLeadboardsWithLevelAndType();
 		}
 		else
 		{
@@ -368,9 +368,9 @@ public class LeadboardsLayer	:UIHorizontalScrollLayer
 		onlineLeadboards[miCurrentLeadboardLevel]=null;//so that the data will be refetched
 		if(onlineLeadboards[miCurrentLeadboardLevel]==null)
 		{
-			RequestLeadboardsWithLevelAndType();
 			mbRetrievingData = true;
 			mfRequestTimeoutTimer=kRequestTimeoutTimer;
+			RequestLeadboardsWithLevelAndType();
 		}
 		else
 		{
@@ -484,6 +484,17 @@ public class LeadboardsLayer	:UIHorizontalScrollLayer
 		// Rows are placed on their level's page in a horizontal strip: level 2 starts at x = 2*688
 		// = 1376.
 		float desplacementX = miCurrentLeadboardLevel * offDistance;
+		
+		// The rows already built for this level go before they are built again; other pages keep theirs.
+		for (int k = leadboardItems.Count - 1; k >= 0; k--)
+		{
+			UILayer lOldItem = (UILayer)leadboardItems[k];
+			if (lOldItem.mRect.x == desplacementX)
+			{
+				lOldItem.OnDestroy();
+				leadboardItems.RemoveAt(k);
+			}
+		}
 		
 		float xposition = pivot;
 		

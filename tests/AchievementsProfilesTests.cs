@@ -7,6 +7,9 @@ public class AchievementsProfilesTests
 	// The save's achievement flags: 16 int16 at offset 2468, in ACHIEVEMENT_TYPES order (shared/GAME.md §3.6).
 	const int kAchievementFlagsOffset = 2468;
 	const int kVeteranGnome = 13;
+	// Menu Profiles, OpenFeint's Sign In, Back; then menu Leaderboards & Achievements and its Leaderboard tab.
+	const string kSignInToOpenFeint = "frames 200\ntap 107 481\nframes 10\ntap 611 661\nframes 5\ntap 90 900\nframes 10\n";
+	const string kToLeaderboard = "tap 627 482\nframes 10\ntap 480 212\nframes 5\nscreen\n";
 
 	// J12: an achievement held in the save is listed as held (no "?" over its icon) and counted in the title.
 	[Fact]
@@ -48,5 +51,36 @@ public class AchievementsProfilesTests
 			Assert.Equal(2, reader.ReadInt32());
 			Assert.Equal(1, reader.ReadInt32());
 		}
+	}
+
+	// A player signed in to OpenFeint opens the Leaderboard tab; a few frames later the first level's page
+	// shows its rows, here "No data is available for this leader board", not the spinner (the spinner alone would
+	// stay for the 6 s request timeout).
+	[Fact]
+	public void SignedInLeaderboardShowsItsDataNotTheSpinner()
+	{
+		GameRun run = new GameRun();
+		string output = run.Play(kSignInToOpenFeint + kToLeaderboard);
+		Assert.Contains("OpenFeint: LocalPlayer logged in", output);
+		string leaderboard = output.Substring(output.LastIndexOf("scene "));
+		Assert.DoesNotContain("tex=beachball", leaderboard);
+		Assert.Contains("\"No data is available for this leader board\"", leaderboard);
+	}
+
+	// A player signed in to OpenFeint plays the first level (store hint closed, store's Play, loading screen's
+	// Play) and loses it without moving, which sends the score to the level's leaderboard; back on the menu the
+	// player opens the Leaderboard tab, swipes to the next level's page and back: the player's row is listed once.
+	[Fact]
+	public void LeaderboardPageShownAgainListsThePlayerOnce()
+	{
+		GameRun run = new GameRun();
+		string output = run.Play(kSignInToOpenFeint + "tap 385 318\nframes 60\ntap 659 267\nframes 30\ntap 680 890\n" +
+			"frames 100\ntap 652 840\nframes 200\ntap 136 746\nframes 3000\ntap 192 786\nframes 200\ntap 90 900\nframes 30\n" +
+			kToLeaderboard + "down 600 600\nmove 400 600\nmove 200 600\nup 200 600\nframes 30\n" +
+			"down 200 600\nmove 400 600\nmove 600 600\nup 600 600\nframes 30\nscreen");
+		Assert.Contains("OpenFeint: score 0 submitted to leaderboard " + LevelMetaData.GetOpenFeintLeaderboardId(0), output);
+		string shownAgain = output.Substring(output.LastIndexOf("scene "));
+		Assert.Contains("\"Bumpkinpatch Gardens\"", shownAgain);
+		Assert.Equal(1, shownAgain.Split("\"LocalPlayer\"").Length - 1);
 	}
 }
