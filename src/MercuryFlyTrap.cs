@@ -405,7 +405,7 @@ public class MercuryFlyTrap : BaseWeapon
         {
             if (mRotationAngleForArm < 90)
             {
-                mDirectionSignValue = -(mDirectionSignValue);
+                mDirectionSignValue = 1;
             }
             if (mRotationAngleForArm > 180)
             {
@@ -420,7 +420,7 @@ public class MercuryFlyTrap : BaseWeapon
         {
             if (mRotationAngleForArm > 270)
             {
-                mDirectionSignValue = -(mDirectionSignValue);
+                mDirectionSignValue = -1;
             }
             if (mRotationAngleForArm < 180)
             {
