@@ -603,7 +603,7 @@ public class MushroomBehavior : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The cell is read from the object name, not from x and y, which are left unchanged here. Row
+	/// The cell is read from the object name, not from x and y, which are set to the new cell here. Row
 	/// 1 is the lowest a mushroom moves to.
 	/// </summary>
 	public void moveMeDownOneRow() {
@@ -624,6 +624,8 @@ public class MushroomBehavior : MonoBehaviour {
 		newpos.y = 0.44f;
 	    this.gameObject.transform.position = newpos;
 		this.gameObject.name = "mushroom_med_" + index.x + "_" + index.y;
+		x = index.x;
+		y = index.y;
 	}
  	
     /// <summary>
