@@ -139,8 +139,7 @@ public class LadyBugDecoy : BaseWeapon
 		mDirectionUnitVector 			= aDirectionUnitVector;
 		
 		// Every call mirrors the sprite by negating its x scale, even when the direction has not
-		// changed. So the left/right boundary branches flip it each frame they stay true, and the
-		// visible facing depends on how many calls happened, not on the direction.
+		// changed, so the left/right boundary branches call it only when the direction changes.
 		this.transform.localScale = new Vector3(-this.transform.localScale.x, this.transform.localScale.y,
 			this.transform.localScale.z);
 	}
@@ -255,14 +254,16 @@ public class LadyBugDecoy : BaseWeapon
 			BehaviorStructs.isGap(currentGrid.x, currentGrid.y, BehaviorStructs.MoveDir.LEFT))
 		{
 			DebugLogger.DEBUG_INFO("LEFT BOUNDARYHIT ");
-			SetNewDirection(mRightDirectionVector);
+			if (mDirectionUnitVector != mRightDirectionVector)
+				SetNewDirection(mRightDirectionVector);
 			mPosition3D += mDirectionUnitVector * mMovementSpeed * Time.deltaTime * GameLogic.SpeedScaleFactor;
 		}
 		if (currentGrid.x >= CommonData.MOST_RIGHT_COLUMN_ON_SCREEN ||
 			BehaviorStructs.isGap(currentGrid.x, currentGrid.y, BehaviorStructs.MoveDir.RIGHT))
 		{
 			DebugLogger.DEBUG_INFO("RIGHT BOUNDARY HIT");
-			SetNewDirection(mLeftDirectionVector);
+			if (mDirectionUnitVector != mLeftDirectionVector)
+				SetNewDirection(mLeftDirectionVector);
 			mPosition3D += mDirectionUnitVector * mMovementSpeed * Time.deltaTime * GameLogic.SpeedScaleFactor;
 			
 		}

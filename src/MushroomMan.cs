@@ -182,7 +182,8 @@ public class MushroomMan : BaseWeapon
         if ((lIndex2D.x <= CommonData.MOST_LEFT_COLUMN_ON_SCREEN) || (BehaviorStructs.isGap(lIndex2D.x, lIndex2D.y, BehaviorStructs.MoveDir.LEFT)))
         {
             DebugLogger.DEBUG_INFO("LEFT BOUNDARYHIT ");
-            SetNewDirection(mRightDirectionVector);
+            if (mDirectionUnitVector != mRightDirectionVector)
+                SetNewDirection(mRightDirectionVector);
             mPosition3D += (mDirectionUnitVector * mMovementSpeed * Time.deltaTime);
             
         }
@@ -190,7 +191,8 @@ public class MushroomMan : BaseWeapon
         if ((lIndex2D.x >= CommonData.MOST_RIGHT_COLUMN_ON_SCREEN) || (BehaviorStructs.isGap(lIndex2D.x, lIndex2D.y, BehaviorStructs.MoveDir.RIGHT)))
         {
             DebugLogger.DEBUG_INFO("RIGHT BOUNDARY HIT");
-            SetNewDirection(mLeftDirectionVector);
+            if (mDirectionUnitVector != mLeftDirectionVector)
+                SetNewDirection(mLeftDirectionVector);
             mPosition3D += (mDirectionUnitVector * mMovementSpeed * Time.deltaTime);
            
         }
