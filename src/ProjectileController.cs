@@ -148,8 +148,6 @@ public class ProjectileController : MonoBehaviour {
 				// the owner's collider.
 				fBoxRadius        = this.collider.bounds.extents.magnitude;
 				
-				InitOrSwitchParticleEffect();
-				
 				mLightmapObj = transform.FindChild( "lightmap" ).gameObject;
 				if ( mLightmapObj && mLightmapObj.GetComponent<Renderer>() )
 				{
@@ -157,6 +155,8 @@ public class ProjectileController : MonoBehaviour {
 					mLightmapMat.color = sArrowLMColor;
 				}				
 			
+				InitOrSwitchParticleEffect();
+				
 			// Player shots stay hidden until the gnome fires, and non-automatic turret shots stay
 			// hidden until enabled elsewhere.
 			if ( ( !mGnomeController.isShooting && mProjectileOwnerObject == GameLogic.Gnome ) ||
@@ -273,9 +273,12 @@ public class ProjectileController : MonoBehaviour {
 					}
 				}
 				
-				// Runs even when the emitter prefab lacks an ArrowEffController, in which case
+				// Skipped when the emitter prefab lacks an ArrowEffController, in which case
 				// this reference is null.
-				mArrowEffectController.Reset();
+				if ( mArrowEffectController )
+				{
+					mArrowEffectController.Reset();
+				}
 			}
 		}
 	}
@@ -333,7 +336,10 @@ public class ProjectileController : MonoBehaviour {
 	{
 		// Speed is static, so pausing one projectile stops all of them; the stored value is per
 		// instance.
-		mPreviousProjectileSpeed = ProjectileSpeed;
+		if ( ProjectileSpeed != 0 )
+		{
+			mPreviousProjectileSpeed = ProjectileSpeed;
+		}
 		ProjectileSpeed = 0;
 		reset();
 		SetEnabled( false );
@@ -341,7 +347,10 @@ public class ProjectileController : MonoBehaviour {
 	
 	public void ResumeAndShowProjectile()
 	{
-		ProjectileSpeed = mPreviousProjectileSpeed;
+		if ( mPreviousProjectileSpeed != 0 )
+		{
+			ProjectileSpeed = mPreviousProjectileSpeed;
+		}
 		reset();
 		SetEnabled( true );
 	}
@@ -490,7 +499,7 @@ public class ProjectileController : MonoBehaviour {
 			Vector3 position = myTranform.position;
 			// Past the far edge, a one-shot projectile is flagged for removal; any other shot goes
 			// back to its owner.
-			if ( position.x + position.y > upperBoundary )
+			if ( position.x + position.z > upperBoundary )
 			{
 				if ( PositionNeedReset != null )
 				{

@@ -25,7 +25,7 @@ public class SummaryTests
 		WriteInt(run, kXPOffset, 249);
 
 		StringBuilder commands = new StringBuilder(kToFirstLevel + "down 348 793\n");
-		for (int i = 0, x = 348, step = 12; i < 1500; i++, x += step)
+		for (int i = 0, x = 348, step = 16; i < 1500; i++, x += step)
 		{
 			if (x >= 648 || x <= 120)
 				step = -step;
