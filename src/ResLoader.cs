@@ -61,7 +61,7 @@ public class ResLoader : MonoBehaviour
                     // DXT: causes error log even if not compatible with hardware platform
                     ab.Unload(false);
                 }
-                else
+                if (obj == null)
                 {
                     assetBundleBaseUrlI++;
                 }
