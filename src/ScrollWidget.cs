@@ -262,7 +262,7 @@ public class UIScrollWidget : Widget
 			currentOffset = iCurrentPageIndex * (-offDistance); 
 			nextPage = iCurrentPageIndex; 
 			mbInTransmit = false; 
-			tpStart -= new Vector2(PlatformUtility.WidthOnScreen( dragOffset), 0);
+			tpStart -= mbVerticalscroll ? new Vector2(0, PlatformUtility.HeightOnScreen( dragOffset)) : new Vector2(PlatformUtility.WidthOnScreen( dragOffset), 0);
 		}		
     }
 
