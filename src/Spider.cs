@@ -251,9 +251,9 @@ public class Spider : BugsBehavior
 			while (currPoint.x + currPoint.z < upperBoundary)
 			{
 				goalPoint += movLength * diagMove[0];
-				// The gap test uses the point before the step, so the walk stops on the last solid
-				// point, not inside the gap.
-				Vector2Int checkBlk = BehaviorStructs.pointToIndexInt(currPoint);
+				// The gap test uses the stepped point before it is taken, so the walk stops on the
+				// last solid point, not inside the gap.
+				Vector2Int checkBlk = BehaviorStructs.pointToIndexInt(goalPoint);
 				if (BehaviorStructs.isGap(checkBlk.x, checkBlk.y))
 				{
 					break;
@@ -272,7 +272,7 @@ public class Spider : BugsBehavior
 			while (currPoint.x + currPoint.z > lowerBoundary)
 			{
 				goalPoint += movLength * diagMove[1];
-				Vector2Int checkBlk = BehaviorStructs.pointToIndexInt(currPoint);
+				Vector2Int checkBlk = BehaviorStructs.pointToIndexInt(goalPoint);
 				if (BehaviorStructs.isGap(checkBlk.x, checkBlk.y))
 				{
 					break;	
@@ -290,7 +290,7 @@ public class Spider : BugsBehavior
 			while (currPoint.x + currPoint.z < upperBoundary)
 			{
 				goalPoint += movLength * diagMove[2];
-				Vector2Int checkBlk = BehaviorStructs.pointToIndexInt(currPoint);
+				Vector2Int checkBlk = BehaviorStructs.pointToIndexInt(goalPoint);
 				if (BehaviorStructs.isGap(checkBlk.x, checkBlk.y))
 				{
 					break;	
@@ -308,7 +308,7 @@ public class Spider : BugsBehavior
 			while (currPoint.x + currPoint.z > lowerBoundary)
 			{
 				goalPoint += movLength * diagMove[3];
-				Vector2Int checkBlk = BehaviorStructs.pointToIndexInt(currPoint);
+				Vector2Int checkBlk = BehaviorStructs.pointToIndexInt(goalPoint);
 				if (BehaviorStructs.isGap(checkBlk.x, checkBlk.y))
 				{
 					break;	
