@@ -84,6 +84,8 @@ public class SpiderWeb : MonoBehaviour {
         // UnmarkMap must run exactly once per web, since addToMap and removeFromMap keep a count
         // rather than a flag.
         webs.Remove(spiderWeb);
+        if (spiderWeb.lastTime > 0 && spiderWeb.gnomeController != null)
+            spiderWeb.gnomeController.setDisable(false);
         spiderWeb.UnmarkMap();
         GameObject.Destroy(spiderWeb.gameObject);
     }
