@@ -314,8 +314,7 @@ public class StoreItemInfoLayer : UILayer, IItemInfoLayer {
 		{
 			// Fades out over 0.1 s: alpha runs from 1 down to 0 and then goes negative until
 			// OnProcess closes the dialog.
-			oldColor.a = (mfTimer - Time.realtimeSinceStartup) / (0.1f);
-			GUI.color = oldColor;
+			GUI.color = new Color (oldColor.r, oldColor.g, oldColor.b, (mfTimer - Time.realtimeSinceStartup) / (0.1f));
 		}
 
 
@@ -351,7 +350,7 @@ public class StoreItemInfoLayer : UILayer, IItemInfoLayer {
 		DrawCancelBtn ();
 
 		mRect = mrFullScreenRect;
-		// The saved colour has the faded alpha when closing, so the fade carries on into later GUI
+		// The saved colour is restored unfaded, so the fade does not carry on into later GUI
 		// drawing.
 		GUI.color = oldColor;
 	}
