@@ -554,7 +554,7 @@ public class GnomeroAnimationWidgetNew : PopupImage
 		
 		// Scale down, at [1/5, 4/5] and move
 		else if ( mTotalTimer - mTimer <= mfScaleUpTime + mfScaleDownAndMoveTime) {
-			mfScale = 0.25f * (mTimer)/ mfScaleDownAndMoveTime + kStartScale;
+			mfScale = 0.25f * (mTimer - mfLastseg)/ mfScaleDownAndMoveTime + kStartScale;
 			mv2CurrentPos = mv2FromPos + mv2Normed * mfDistance * (mfScaleDownAndMoveTime - (mTimer - mfScaleUpTime) ) / mfScaleDownAndMoveTime;
 		} 
 		
