@@ -165,6 +165,11 @@ public class UIKitWidgetFactory
 			}
 			dInactiveBuffer[(E_UIKITWIDGET_TYPES)i].Clear();
 		}
+		foreach(var pointer in aActivePopupWidgetInstanceBuffer)
+		{
+			pointer.Activate -= OnSomethingActived;
+			pointer.Destroy();
+		}
 		aActivePopupWidgetInstanceBuffer.Clear();
 		_instance = null;
 	}
