@@ -631,6 +631,10 @@ public class UnlockedItemPopupDialog : UILayer
 		{
             return string.Format(STR_LEVEL_POST_MESSAGE,miRequestLevel,msAchievementName + " coins");
 		}
+		else if (miWeaponId < 0)
+		{
+            return string.Format(STR_LEVEL_POST_MESSAGE,miRequestLevel, msAchievementName);
+		}
 		else
 		{
 			string hotness = CommonData.GetWeaponName((E_WEAPON_TYPES)miWeaponId)+" Lv. "+AutoSaveManager.Instance.GetWeaponCurrentLevel(miWeaponId);
