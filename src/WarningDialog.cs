@@ -157,7 +157,7 @@ public class WarningDialog : UILayer
 		// either button.
 		if( PlatformUtility.GUI_Button(new Rect((fx + fDialogWidth / 2) - 93, mlRect.y + mlRect.height - 91, 186, 65)
                 , tButtonOKText, buyFont) 
-            || (Application.platform == RuntimePlatform.Android && Input.GetKeyUp(KeyCode.Escape)))
+            || (!_needCancelButton && Application.platform == RuntimePlatform.Android && Input.GetKeyUp(KeyCode.Escape)))
 		{
             AudioManager.Instance.PlayEffect("ButtonOK");
             TouchEventManager.GetInstance().RemoveObserver(this);
