@@ -631,8 +631,9 @@ public class MissionUnlockInfoLayer : UILayer , IItemInfoLayer
 	
 	private void DrawCancelBtn()
 	{	
-		// The Android back key closes the popup in the same way as the cancel button.
-		if (PlatformUtility.GUI_Button(cancelButtonRect, string.Empty, cancelButtonStyle) || ( (Application.platform == RuntimePlatform.Android) && Input.GetKeyUp(KeyCode.Escape) ) )
+		// The Android back key closes the popup in the same way as the cancel button. GetKeyUp stays
+		// true for the whole frame of the release, so it is checked on the repaint pass only.
+		if (PlatformUtility.GUI_Button(cancelButtonRect, string.Empty, cancelButtonStyle) || ( (Application.platform == RuntimePlatform.Android) && Input.GetKeyUp(KeyCode.Escape) && Event.current.type == EventType.Repaint ) )
 		{
          	AudioManager.Instance.PlayEffect("ButtonCancel");
 			CancelInfoDialog(this, new EventArgs());

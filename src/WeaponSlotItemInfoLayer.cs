@@ -66,8 +66,8 @@ public class WeaponSlotItemInfoLayer : UILayer, IItemInfoLayer
 	void DrawCancelBtn()
 	{
 		// On Android the back key closes the dialog the same way the cancel button does. GetKeyUp
-		// fires once per key release.
-		if (PlatformUtility.GUI_Button(cancelButtonRect, string.Empty, StoreItemInfoLayer.cancelButtonStyle) || (Application.platform == RuntimePlatform.Android && Input.GetKeyUp(KeyCode.Escape))) { 
+		// stays true for the whole frame of the release, so it is checked on the repaint pass only.
+		if (PlatformUtility.GUI_Button(cancelButtonRect, string.Empty, StoreItemInfoLayer.cancelButtonStyle) || (Application.platform == RuntimePlatform.Android && Event.current.type == EventType.Repaint && Input.GetKeyUp(KeyCode.Escape))) { 
 			
 			AudioManager.Instance.PlayEffect("ButtonCancel");
 			CancelInfoDialog (this, new System.EventArgs ());

@@ -27,6 +27,19 @@ public class LevelSelectionTests
 		Assert.False(Unlocked(poor, 1));
 	}
 
+	// A locked level's unlock popup is closed with one Android back press; the level page stays (no slide back to
+	// the main menu).
+	[Fact]
+	public void BackKeyOnTheUnlockPopupKeepsTheLevelPage()
+	{
+		GameRun run = ReturningPlayer(600f);
+		string[] screens = run.Play("frames 200\ntap 385 318\nframes 60\ntap 384 415\nframes 3\nscreen\n"
+			+ "key Escape\nframes 30\nscreen").Split("scene CentipedeMainFE");
+		Assert.Contains("\"Unlock this mission for 500 coins?\"", screens[1]);
+		Assert.DoesNotContain("\"Unlock this mission", screens[2]);
+		Assert.Contains("\"Level Select\"", screens[2]);
+	}
+
 	// J21: a double tap in the level page's corner (bottom right on screen: Touch.position counts from the bottom)
 	// unlocks every level in the save, and the page shows no lock.
 	[Fact]

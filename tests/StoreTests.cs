@@ -53,6 +53,22 @@ public class StoreTests
 		Assert.Equal((1, -1, 0), new Save(run.SavePath).DragSlot(0));
 	}
 
+	// With a weapon equipped, Buy Slot opens the "Unlock this slot" dialog; one Android back press closes that dialog
+	// only, and the store stays open with its Close Inventory button in place.
+	[Fact]
+	public void BackKeyOnTheBuySlotDialogClosesOnlyTheDialog()
+	{
+		GameRun run = new GameRun();
+		string output = run.Play(kOpenStore + kGrenade + "tap 384 620\ntap 619 284\nframes 5\n" // unlock, close the info
+			+ kGrenade + "tap 582 121\nframes 5\nscreen\n"                                  // equip, Buy Slot
+			+ "key Escape\nframes 30\nscreen");
+		string[] screens = output.Split("scene ");
+
+		Assert.Contains("\"Unlock this slot for 50 coins?\"", screens[1]);
+		Assert.DoesNotContain("\"Unlock this slot", screens[2]);
+		Assert.Contains("button [0,863 186x55] \"Close\nInventory\"", screens[2]);
+	}
+
 	// Without coins for the use cost, tapping an owned weapon shows the NeedMoreMoney prompt and nothing is charged or
 	// equipped. (Phoenix Stone: unlock 1000, then 10 ammo at 150 spend the rest.)
 	[Fact]
