@@ -148,7 +148,7 @@ public abstract class Widget
         // word is returned unchanged.
         int halfWay = (splitted.Length / 2) + 1;
 
-        if (halfWay > splitted.Length) // tiny text
+        if (halfWay >= splitted.Length) // tiny text
         {
             return content;
         }
