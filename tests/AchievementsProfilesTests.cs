@@ -11,7 +11,7 @@ public class AchievementsProfilesTests
 	const string kSignInToOpenFeint = "frames 200\ntap 107 481\nframes 10\ntap 611 661\nframes 5\ntap 90 900\nframes 10\n";
 	const string kToLeaderboard = "tap 627 482\nframes 10\ntap 480 212\nframes 5\nscreen\n";
 
-	// J12: an achievement held in the save is listed as held (no "?" over its icon) and counted in the title.
+	// An achievement held in the save is listed as held (no "?" over its icon) and counted in the title.
 	[Fact]
 	public void AchievementHeldInSaveShowsAsHeld()
 	{
@@ -32,7 +32,7 @@ public class AchievementsProfilesTests
 		Assert.Contains("\"1 of 16 earned, 100 points\"", output);
 	}
 
-	// J13: the first Facebook sign-in gives 1000 coins; signing out and in again gives none; the first Twitter
+	// The first Facebook sign-in gives 1000 coins; signing out and in again gives none; the first Twitter
 	// sign-in gives 1000 more (and saves the coins held in memory by then).
 	[Fact]
 	public void FirstFacebookSignInGivesCoinsOnce()

@@ -4,7 +4,7 @@ using Xunit;
 
 public class FlyTests
 {
-	// J7 on the aerial level (level 1, which has flies): a returning player with it unlocked picks it, and sweeps
+	// On the aerial level (level 1, which has flies): a returning player with it unlocked picks it, and sweeps
 	// the gnome along its zone, firing. The fly comes in at the top, works its way down the field and, reaching
 	// the gnome, kills it: the death is put down to a fly.
 	[Fact]

@@ -7,7 +7,7 @@ public class LevelSelectionTests
 	// Play, wait for the slide to the level page, tap the locked second level, then the popup's button.
 	const string kBuySecondLevel = "frames 200\ntap 385 318\nframes 60\ntap 384 415\nframes 3\nscreen\ntap 384 737\nframes 3\nscreen";
 
-	// J3/J4: a locked level opens the unlock popup; its button buys the level for 500 coins when the player has
+	// A locked level opens the unlock popup; its button buys the level for 500 coins when the player has
 	// them (the page then shows one lock fewer), and only offers the store when not, leaving coins and lock alone.
 	[Fact]
 	public void LockedLevelIsBoughtOnlyWithEnoughCoins()
@@ -40,7 +40,7 @@ public class LevelSelectionTests
 		Assert.Contains("\"Level Select\"", screens[2]);
 	}
 
-	// J21: a double tap in the level page's corner (bottom right on screen: Touch.position counts from the bottom)
+	// A double tap in the level page's corner (bottom right on screen: Touch.position counts from the bottom)
 	// unlocks every level in the save, and the page shows no lock.
 	[Fact]
 	public void CornerDoubleTapUnlocksAllLevels()

@@ -20,7 +20,7 @@ public class MainMenuTests
 		return run;
 	}
 
-	// J2, J14, J15, J23: each main-menu button opens its screen and Back returns; − steps the volume and the playing
+	// Each main-menu button opens its screen and Back returns; − steps the volume and the playing
 	// music follows (+ at full volume changes nothing); About shows its text; More games opens the market; the back
 	// key leaves Help & Options for the menu, and on the menu quits.
 	[Fact]
@@ -58,7 +58,7 @@ public class MainMenuTests
 		Assert.Contains("[Application.Quit]", screen[13]);
 	}
 
-	// J14: − stops at silence, never below, and every playing sound follows: the music and the button effect.
+	// − stops at silence, never below, and every playing sound follows: the music and the button effect.
 	[Fact]
 	public void VolumeStepsDownToZeroAndNoFurther()
 	{

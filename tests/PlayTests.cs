@@ -13,7 +13,7 @@ public class PlayTests
 		"frames 200\ntap 385 318\nframes 60\ntap 659 267\nframes 30\ntap 680 890\nframes 100\ntap 652 840\n" +
 		"frames 200\ntap 136 746\nframes 200\n";
 
-	// J6/J7: the gnome is dragged to and fro along the bottom of its zone, firing; waves pass until its lives
+	// The gnome is dragged to and fro along the bottom of its zone, firing; waves pass until its lives
 	// run out and the game goes to the summary. The save then holds what the level computed.
 	[Fact]
 	public void LevelPlayedThroughItsWavesGoesToTheSummaryAndIsSaved()
@@ -47,7 +47,7 @@ public class PlayTests
 		}
 	}
 
-	// J8: the pause menu holds the game; Resume lets play go on (the gnome can be dragged again); Retry restarts
+	// The pause menu holds the game; Resume lets play go on (the gnome can be dragged again); Retry restarts
 	// the level in place: the countdown again, score 0, the gnome back at its start.
 	[Fact]
 	public void PauseThenResumeGoesOnAndRetryRestartsTheLevel()
@@ -77,7 +77,7 @@ public class PlayTests
 		Assert.Equal(2, Regex.Matches(output, "Flurry: event mission_start").Count);
 	}
 
-	// J7: a tap boost and a drag gadget unlocked and equipped in the store work from the HUD bar: the grenade
+	// A tap boost and a drag gadget unlocked and equipped in the store work from the HUD bar: the grenade
 	// dragged onto the field flies and blasts (score), its slot cools down; the tapped boost runs its life.
 	[Fact]
 	public void TapBoostAndDragGadgetFromTheStoreWorkFromTheHud()

@@ -6,7 +6,7 @@ public class SaveTests
 {
 	const int kSaveLength = 2979;	// shared/GAME.md §3.6, no ladybug levels
 
-	// J18: a returning player takes the store's first-visit gift (2,500 coins) and buys the locked second level
+	// A returning player takes the store's first-visit gift (2,500 coins) and buys the locked second level
 	// (500); the next start from the same data folder shows the level open, 2,000 coins and no second gift.
 	[Fact]
 	public void ProgressIsKeptForTheNextStart()
@@ -31,7 +31,7 @@ public class SaveTests
 		Assert.DoesNotContain("free coins", screens[2]);
 	}
 
-	// J18: a save cut short, or of a version older than 0.9, is replaced by a fresh profile at start-up.
+	// A save cut short, or of a version older than 0.9, is replaced by a fresh profile at start-up.
 	[Fact]
 	public void BrokenSaveIsReplacedByFreshProfile()
 	{

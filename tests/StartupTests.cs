@@ -3,7 +3,7 @@ using Xunit;
 
 public class StartupTests
 {
-	// J1: the logos give way to the main menu; the save is created; the services start and the banner is asked for.
+	// The logos give way to the main menu; the save is created; the services start and the banner is asked for.
 	[Fact]
 	public void StartShowsLogosThenMainMenu()
 	{

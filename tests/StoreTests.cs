@@ -8,7 +8,7 @@ public class StoreTests
 	const string kGrenade = "tap 480 290\n";
 	const int kWeaponGrenade = 17;
 
-	// J11: the first Play opens the store before the level; a weapon is unlocked, given ammo, equipped and a slot bought,
+	// The first Play opens the store before the level; a weapon is unlocked, given ammo, equipped and a slot bought,
 	// each for its WeaponCostData / kBuySlotPrice price. Play starts the level, whose HUD bar holds the weapon, and the
 	// pause menu's Store opens the store again (no Close button in a level).
 	[Fact]

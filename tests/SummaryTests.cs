@@ -12,7 +12,7 @@ public class SummaryTests
 	const int kWeaponsOffset = 2500;	// 21 x {weaponId, ammo, upgradeLevel}
 	const int kGrenadeId = 17;			// the weapon the XP table gives at XP level 1 (250 XP)
 
-	// J10/J16: a player one XP short of level 1 plays the first level, sweeping the gnome along the bottom, until
+	// A player one XP short of level 1 plays the first level, sweeping the gnome along the bottom, until
 	// the lives run out. The summary first hands out the level-1 rewards (the Grenade, then 100 coins), then shows
 	// the score panel: the stars the score earns against the level's star score (15,000: half of it one star, two
 	// thirds two, all of it three), the XP earned added to the saved total, the new XP level and its next target;
