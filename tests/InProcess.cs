@@ -38,9 +38,10 @@ public static class InProcess
 	}
 
 	// The first level's scene from the start program's builders, its logic switched on as the loading screen does
-	// once its countdown is over.
+	// once its countdown is over. The touch zones of an earlier case's gnome are dropped first.
 	public static GameLogic StartFirstLevel()
 	{
+		TouchEventManager.UnInstanceTouchEventManager();
 		Start();
 		GameHost.Setup();
 		Player.LoadScene(LevelMetaData.getEnvironment(0, 0).environmentName);

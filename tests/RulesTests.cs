@@ -1,4 +1,5 @@
 // Tests of the rules the jobs rest on, run in-process (see InProcess.cs).
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -211,6 +212,77 @@ public class RulesTests
 			.Select(i => GameLogic.InternalInstantiate(game.Inchworm, E_BUG_TYPE.BUG_INCHWORM).GetComponent<InchWorm>()).ToArray();
 		Player.RunFrames(10);
 		Assert.All(worms, worm => Assert.True(worm.gameObject.active, "a worm gone at " + worm.transform.position));
+	}
+
+	// The gnome dragged along its row to the right edge of the first level (column 25), then to the left (column 7),
+	// firing: each shot (ProjectileController) goes back to the gnome as it passes the top of the field, row 50, in
+	// both columns.
+	[Fact]
+	public void TheGnomesShotComesBackAtTheTopRowInEveryColumn()
+	{
+		InProcess.StartFirstLevel();
+		Player.RunFrame();
+		List<Vector2Int> resets = new List<Vector2Int>();
+		foreach (ProjectileController shot in Player.FindAll<ProjectileController>())
+			shot.PositionNeedReset += (sender, e) => resets.Add(BehaviorStructs.pointToIndexInt(shot.transform.position));
+		Player.TouchDown(348, 793);
+		foreach (int x in new[] { 700, 50 })
+		{
+			Player.TouchMove(x, 793);
+			Player.RunFrames(45);
+		}
+		Assert.Contains(resets, cell => cell.x == 25);
+		Assert.Contains(resets, cell => cell.x == 7);
+		Assert.All(resets, cell => Assert.True(cell.y >= 49 && cell.y <= 51, "back at row " + cell.y + " in column " + cell.x));
+	}
+
+	// The gnome dies on the first level and the game starts slowing down; the player leaves for the main menu (as
+	// the pause menu's Level Select does: OnLevelEnded, then the menu scene) before it has slowed fully and plays
+	// the first level again: there the gnome's death slows the game again, by 0.02 a frame.
+	[Fact]
+	public void LeavingTheLevelWhileTheGameSlowsLetsTheNextLevelSlowDownToo()
+	{
+		GameLogic game = InProcess.StartFirstLevel();
+		game.OnGnomeDied(null, System.EventArgs.Empty);
+		Player.RunFrames(3);
+		game.OnLevelEnded();
+		Player.LoadScene(CommonData.ksMainMenuScene);
+		Player.RunFrame();
+
+		Player.LoadScene(LevelMetaData.getEnvironment(0, 0).environmentName);
+		Player.RunFrame();
+		GameLogic.sGameLogic.enableLogic(true);
+		GameLogic.SpeedScaleFactor = 1f;
+		GameLogic.sGameLogic.OnGnomeDied(null, System.EventArgs.Empty);
+		Player.RunFrames(20);
+		Assert.True(GameLogic.SpeedScaleFactor < 0.7f, "speed " + GameLogic.SpeedScaleFactor + " 20 frames after the death");
+	}
+
+	// A spider's web laid where the gnome stands holds it: dragged, it does not move. The fire tosser's burn
+	// (SpiderWeb.ClearSpiderWebs) takes the web away; seconds later the gnome can be dragged again.
+	[Fact]
+	public void AGnomeHeldByABurntWebCanBeDraggedAgain()
+	{
+		GameLogic game = InProcess.StartFirstLevel();
+		CommonData.sForceNotDie = true; // no bug ends the wait (cleared when a level starts)
+		Player.RunFrames(150); // a web holds the gnome only after the level's first 5 s
+		Transform gnome = GameLogic.sGnomeController.transform;
+		Vector3 start = gnome.position;
+		Object.Instantiate(game.Spider.GetComponent<Spider>().SpiderWebPrefab, start, Quaternion.identity);
+		Player.RunFrames(3);
+		Player.TouchDown(348, 793);
+		Player.TouchMove(348, 880);
+		Player.RunFrames(10);
+		Player.TouchUp(348, 880);
+		Assert.Equal(start, gnome.position);
+
+		Vector2Int web = BehaviorStructs.pointToIndexInt(start);
+		SpiderWeb.ClearSpiderWebs(web.x - 1, web.y - 1, 2, 2);
+		Player.RunFrames(120);
+		Player.TouchDown(348, 793);
+		Player.TouchMove(348, 880);
+		Player.RunFrames(10);
+		Assert.True(gnome.position.z < start.z, "the gnome stayed at " + gnome.position);
 	}
 
 	// The plainest level (§3.4, §6): one centipede spawn tile, the centipede's bug record, one centipede start, then
