@@ -48,6 +48,13 @@ public class DragonFly : BugsBehavior
     bAnimating = true;
     fAnimationSpeed = .01f;
     SetupAnimation();
+    // Unit vector from grid point (15,25) toward the camera; getGridPoint and pointToIndexInt
+    // shift by half of it so the bug renders in front of ground objects. Set before reset, which
+    // places the bug with it.
+    toCameraShift =
+      (Camera.mainCamera.transform.position - BehaviorStructs.getGridPoint(
+        15,
+        25)).normalized;
     reset();
     fClampingThreshold = 40f;
     groundMovingBug = false;
@@ -59,13 +66,6 @@ public class DragonFly : BugsBehavior
     {
       shadowRotation = shadow.transform.rotation;
     }
-
-    // Unit vector from grid point (15,25) toward the camera; getGridPoint and pointToIndexInt
-    // shift by half of it so the bug renders in front of ground objects.
-    toCameraShift =
-      (Camera.mainCamera.transform.position - BehaviorStructs.getGridPoint(
-        15,
-        25)).normalized;
   }
 
   protected override void reset()

@@ -2566,11 +2566,10 @@ public class WeaponsManager : MonoBehaviour
 		Vector2Int lClickBlockIndices = BehaviorStructs.pointToIndexInt(lWorldPosition);
 		GridPoint2D lClickedGrid;
 		// Offsets the touched block by half a 3x3 area. With integer division 3 / 2 = 1, so block
-		// (10, 10) gives column 9 and row 8, because y is reduced once before the row is computed.
-		// lClickBlockIndices.y stays shifted by 1 for the hold and release checks below.
+		// (10, 10) gives column 9 and row 9. lClickBlockIndices stays the touched block, where the
+		// hold and release checks look and where the gadget is placed.
 		int lGridCountX = 3;
 		int lGridCountY = 3;
-		lClickBlockIndices.y -= (lGridCountY / 2);
 		lClickedGrid.mColumn = lClickBlockIndices.x - (lGridCountX / 2);
 		lClickedGrid.mRow = lClickBlockIndices.y - (lGridCountY / 2);
 		
@@ -2660,7 +2659,7 @@ public class WeaponsManager : MonoBehaviour
 			
 			DebugLogger.DEBUG_INFO ("-------------Release EVENT CALLED---------------");
 			// Releasing back over the bar cancels the placement.
-			if (mParentRect.Contains(aTouchPositionOnScreen))
+			if (mParentRect.Contains(new Vector2(PlatformUtility.OriginWidthOnScreen(aTouchPositionOnScreen.x), PlatformUtility.OriginHeightOnScreen(aTouchPositionOnScreen.y))))
 			{
 				//Reset Icon to OriginalLocationForPlaceHolderInGamePlay
 				SetPlaceHolderIconPositionToDefault(iWeaponReleased);

@@ -21,14 +21,14 @@ public class FlyTests
 		}
 
 		StringBuilder commands = new StringBuilder(
-			"frames 200\ntap 385 318\nframes 60\ntap 384 415\nframes 100\ntap 652 840\nframes 200\ndown 348 720\n");
-		int x = 348, step = 8;
+			"frames 200\ntap 385 318\nframes 60\ntap 384 415\nframes 100\ntap 652 840\nframes 200\ndown 348 760\n");
+		int x = 348, step = 10;
 		for (int i = 0; i < 450; i++)
 		{
 			x += step;
 			if (x > 620 || x < 150)
 				step = -step;
-			commands.Append("move " + x + " 720\nframes 1\n");
+			commands.Append("move " + x + " 760\nframes 1\n");
 		}
 		string output = run.Play(commands.ToString());
 

@@ -38,11 +38,13 @@ public static class InProcess
 	}
 
 	// The first level's scene from the start program's builders, its logic switched on as the loading screen does
-	// once its countdown is over. The touch zones of an earlier case's gnome are dropped first.
-	public static GameLogic StartFirstLevel()
+	// once its countdown is over. The touch zones of an earlier case's gnome are dropped first; profile changes
+	// (such as gadgets equipped) go in before the level loads.
+	public static GameLogic StartFirstLevel(Action beforeLevel = null)
 	{
 		TouchEventManager.UnInstanceTouchEventManager();
 		Start();
+		beforeLevel?.Invoke();
 		GameHost.Setup();
 		Player.LoadScene(LevelMetaData.getEnvironment(0, 0).environmentName);
 		Player.RunFrame();

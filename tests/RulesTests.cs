@@ -285,6 +285,42 @@ public class RulesTests
 		Assert.True(gnome.position.z < start.z, "the gnome stayed at " + gnome.position);
 	}
 
+	// A gadget dragged from the HUD bar goes down on the block under the finger: held over a free block (20, 41)
+	// whose row below holds a mushroom, its shadow shows there; let go, the grenade is placed and its slot runs.
+	[Fact]
+	public void ADraggedGadgetGoesDownOnTheFreeBlockUnderTheFinger()
+	{
+		InProcess.StartFirstLevel(() => AutoSaveManager.Instance.SetFavoriteWeaponForSlot(3, (int)E_WEAPON_TYPES.E_WEAPON_GRENADE_BOMB));
+		Player.RunFrames(3);
+		Assert.True(Environment.isPlacableBlock(20, 41) && Environment.hasMushroom(20, 40));
+		Vector3 block = Camera.mainCamera.WorldToScreenPoint(BehaviorStructs.getGridPoint(20, 41));
+		Player.TouchDown(471, 954);
+		Player.RunFrames(2);
+		Player.TouchMove(block.x, 1024 - block.y);
+		Player.RunFrames(2);
+		GameObject shadow = Player.FindAll().First(go => go.name.StartsWith("WeaponShadow") && go.renderer.enabled);
+		Assert.Equal(new Vector2Int(20, 41), BehaviorStructs.pointToIndexInt(shadow.transform.position));
+		Player.TouchUp(block.x, 1024 - block.y);
+		Player.RunFrames(3);
+		Assert.Contains(Player.Drawn, record => record.ToString() == "sprite [421,904 100x100] tex=icondrag_disabled_overlay.png");
+	}
+
+	// A dragonfly starts at (15, 48) lifted by half the step toward the camera (DragonFly.getGridPoint), so it
+	// flies in front of the ground objects: the first one of a run too, before any other dragonfly has worked the
+	// step out.
+	[Fact]
+	public void TheFirstDragonflyFliesAsHighAsTheNext()
+	{
+		GameLogic game = InProcess.StartFirstLevel();
+		typeof(DragonFly).GetField("toCameraShift", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Vector3.zero);
+		BugsBehavior first = GameLogic.InternalInstantiate(game.DragonFly, E_BUG_TYPE.BUG_DRAGONFLY).GetComponent<BugsBehavior>();
+		Player.RunFrame();
+		BugsBehavior next = GameLogic.InternalInstantiate(game.DragonFly, E_BUG_TYPE.BUG_DRAGONFLY).GetComponent<BugsBehavior>();
+		Player.RunFrame();
+		Assert.True(next.fBugHeight > BehaviorStructs.getGridPoint(15, 48).y);
+		Assert.Equal(next.fBugHeight, first.fBugHeight);
+	}
+
 	// The plainest level (§3.4, §6): one centipede spawn tile, the centipede's bug record, one centipede start, then
 	// the settings (4 waves, 2 lives, 25% growth, these star scores); the stored length is the file's length plus
 	// lengthError.
