@@ -272,11 +272,11 @@ public class GnomeShoppe : UILayer, EventListener
                                                                                                E_SHOP_CATEGORIES.E_SHOP_FIRST_CATEGORIES);
         maShoppeWindows[E_SHOP_CATEGORIES.E_SHOP_UPGRADES] = new GnomeCategorizedShoppe(this, dragTarget,
                                                                                         E_SHOP_CATEGORIES.E_SHOP_UPGRADES);
-        maShoppeWindows[E_SHOP_CATEGORIES.E_SHOP_FIRST_CATEGORIES].NeedRefreshWeapon += mrefParent.OnNeedWeaponRefresh;
+        maShoppeWindows[E_SHOP_CATEGORIES.E_SHOP_UPGRADES].NeedRefreshWeapon += mrefParent.OnNeedWeaponRefresh;
 
         maShoppeWindows[E_SHOP_CATEGORIES.E_SHOP_GADGETS] = new GnomeCategorizedShoppe(this, dragTarget,
                                                                                        E_SHOP_CATEGORIES.E_SHOP_GADGETS);
-        maShoppeWindows[E_SHOP_CATEGORIES.E_SHOP_FIRST_CATEGORIES].NeedRefreshWeapon += mrefParent.OnNeedWeaponRefresh;
+        maShoppeWindows[E_SHOP_CATEGORIES.E_SHOP_GADGETS].NeedRefreshWeapon += mrefParent.OnNeedWeaponRefresh;
 
         tCannotBuyText = ResourceManager.Instance.GetString(RESOURCE_IDS.IDS_CANNOT_BUY) + " ";
         tWeaponRelysText = ResourceManager.Instance.GetString(RESOURCE_IDS.IDS_WEAPON_RELYS);
