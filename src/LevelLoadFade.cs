@@ -816,12 +816,8 @@ using UnityEngine;
             yield return 0;
         }
   
-        // A zero fadeLength skips this snap, so alpha stays at 0 and the fade-in happens without
-        // being seen.
-        if(fadeLength > 0.0f)
-        {
-        	_color.a = _color2.a = 1.0f;
-        }
+        // The snap also covers a zero fadeLength, whose loop never runs.
+        _color.a = _color2.a = 1.0f;
         yield return 0;
 
 // wait for asset bunldes
