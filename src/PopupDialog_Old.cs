@@ -71,22 +71,20 @@ public class PopupDialog_Old : UILayer
 	
 	public override void OnDraw (Rect _parentRect, Vector2 v2Offset )
 	{
-        // Keep the original FontSytle
-        Color grOringal = Color.white;
-        // The shared GUIStyle is fetched and adjusted only once; its colour is then set to mColor
-        // on the first draw only.
+        // The shared GUIStyle is fetched and its font adjusted only once; its colour is set to
+        // mColor for each draw and restored afterwards.
         if( _styleRef == null )
         {
             _styleRef = GUI.skin.GetStyle( "GameStateText" );
-            grOringal = _styleRef.normal.textColor;
 
             if( PlatformUtility.IsSmallScreen() )
 			{
 				_styleRef.font = PlatformUtility.ResourceLoadForPlatform( "Font/SAF_16") as Font;
 			}
-            
-            _styleRef.normal.textColor = mColor;
         }
+        // Keep the original FontSytle
+        Color grOringal = _styleRef.normal.textColor;
+        _styleRef.normal.textColor = mColor;
         TextAnchor originAlign = _styleRef.alignment;
         _styleRef.alignment = mAlign;
 		
