@@ -65,6 +65,14 @@ public class LightMapPass : MonoBehaviour
 	}
 }
 
+	/// <summary>
+	/// OnDisable destroys the shared materials, so the tint is given again to the rebuilt one.
+	/// </summary>
+	void OnEnable ()
+	{
+		materialColor.color = daynightcolor;
+	}
+
 	void Awake ()
 	{
 		// With no camera assigned, the first camera whose name contains "LightmapCamera" is used.
@@ -107,8 +115,8 @@ public class LightMapPass : MonoBehaviour
 			return;
 		}
 
-		// The tint is copied once here, so later changes to daynightcolor have no effect until
-		// Start runs again.
+		// The tint is copied here and on each enable, so later changes to daynightcolor have no
+		// effect until then.
 		materialColor.color = daynightcolor;	
 	}
 
@@ -123,16 +131,18 @@ public class LightMapPass : MonoBehaviour
 	void OnRenderImage(RenderTexture source, RenderTexture destination)
 	{
 		
-		// With no active light map camera nothing is written, so the destination is left as it
-		// was.
+		// With no active light map camera the scene is passed through unchanged.
 		if(lightmapCam && lightmapCam.active )
 		{
 
 			
-			// A null target blits straight to the screen: the scene first, then the light map
-			// blended over it.
-			Graphics.Blit(source, null);
-			Graphics.Blit(lightmapCam.targetTexture, null, materialColor);
+			// The scene first, then the light map blended over it.
+			Graphics.Blit(source, destination);
+			Graphics.Blit(lightmapCam.targetTexture, destination, materialColor);
+		}
+		else
+		{
+			Graphics.Blit(source, destination);
 		}
 	}
 
