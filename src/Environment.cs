@@ -865,7 +865,7 @@ public class Environment
         }
        
         // Only children whose names start with "M2D_" get the bottom offset; the angles are
-        // divided by 180, not converted to radians.
+        // converted to radians.
         if (meshChild != null && meshChild.name.ToUpper().StartsWith("M2D_"))
         {
             Mesh mMeshdata = meshChild.GetComponent<MeshFilter>().sharedMesh;
@@ -873,11 +873,11 @@ public class Environment
 
             float height = mMeshdata.bounds.size.y / 2.0f * meshChild.transform.localScale.y * obj.transform.localScale.y;
         
-            float shortLength = height*Mathf.Sin(eulerAngleRotation.x / 180);
-            float vertLength = height * Mathf.Cos(eulerAngleRotation.x / 180);
+            float shortLength = height*Mathf.Sin(eulerAngleRotation.x * Mathf.Deg2Rad);
+            float vertLength = height * Mathf.Cos(eulerAngleRotation.x * Mathf.Deg2Rad);
 
-            Vector3 newOffset = new Vector3(-shortLength/Mathf.Cos(eulerAngleRotation.y/180), -vertLength, 
-                                            -shortLength / Mathf.Cos((90.0f - eulerAngleRotation.y) / 180));
+            Vector3 newOffset = new Vector3(-shortLength/Mathf.Cos(eulerAngleRotation.y * Mathf.Deg2Rad), -vertLength, 
+                                            -shortLength / Mathf.Cos((90.0f - eulerAngleRotation.y) * Mathf.Deg2Rad));
 
             DebugLogger.DEBUG_INFO("Mushroom " + obj.name + "old_pos: " + meshChild.transform.position + " enulerAngle:" + eulerAngleRotation.ToString() + 
                                    "   height: " + height.ToString() + "    offsetLength: " + shortLength.ToString() + 
