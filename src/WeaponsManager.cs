@@ -1540,7 +1540,9 @@ public class WeaponsManager : MonoBehaviour
 		if(null != aWeapon)
 		{
 			BaseWeapon lWeaponRef = aWeapon.GetComponent<BaseWeapon>();
-			lWeaponRef.DestroyObjects();
+			// The grenade is no BaseWeapon and, as in Update, has no objects of its own to release.
+			if (lWeaponRef != null)
+				lWeaponRef.DestroyObjects();
 			UnityEngine.Object.Destroy(aWeapon);
 			aWeapon = null;
 			return true;
@@ -1584,8 +1586,14 @@ public class WeaponsManager : MonoBehaviour
 		if(DestroyWeapon(ref mPheonixStoneInstance))
 			mIsPhoenixStoneActive = false;
 		
-		if(DestroyWeapon(ref mFireTosserGrenadeInstance))
+		// The fire tosser is no BaseWeapon, so DestroyWeapon cannot release it.
+		if(mFireTosserGrenadeInstance != null)
+		{
+			mFireTosserGrenadeInstance.GetComponent<FireTosser>().DestroyObjects();
+			UnityEngine.Object.Destroy(mFireTosserGrenadeInstance);
+			mFireTosserGrenadeInstance = null;
 			mIsFireTosserBurnEffectOnGameField = false;
+		}
 		
 	}
 	
@@ -1718,7 +1726,28 @@ public class WeaponsManager : MonoBehaviour
 			if( lTemp.isInCollingPeriods())
 				lTemp.SetCoolDownTimerStringValue();
 		}
-		UpdateWeapon(ref mFireTosserGrenadeInstance, E_WEAPON_TYPES.E_WEAPON_FIRE_TOSSER, ref lIsAnyWeaponSlotEmpty);
+		// The fire tosser is no BaseWeapon, so, like the grenade, it is asked for its own life here.
+		if (mFireTosserGrenadeInstance != null)
+		{
+			FireTosser lFireTosser = mFireTosserGrenadeInstance.GetComponent<FireTosser>();
+			CWeaponItem lTemp = mWeaponItemsArray[FindWeaponIndexFrom((int)E_WEAPON_TYPES.E_WEAPON_FIRE_TOSSER)] as CWeaponItem;
+			if (lFireTosser.IsDead())
+			{
+				lFireTosser.DestroyObjects();
+				UnityEngine.Object.Destroy(mFireTosserGrenadeInstance);
+				mFireTosserGrenadeInstance = null;
+				SetWeaponProperties(lTemp);
+				lIsAnyWeaponSlotEmpty = true;
+			}
+			else
+			{
+				lTemp.SetTimerStringValue(lFireTosser.GetLife());
+			}
+		}
+		else
+		{
+			UpdateWeapon(ref mFireTosserGrenadeInstance, E_WEAPON_TYPES.E_WEAPON_FIRE_TOSSER, ref lIsAnyWeaponSlotEmpty);
+		}
 		UpdateWeapon(ref mDDTAirstrikeInstance, E_WEAPON_TYPES.E_WEAPON_DDT_AIRSTRIKE, ref lIsAnyWeaponSlotEmpty);
 		
 		bool isCountExhausted= false;

@@ -38,10 +38,13 @@ public static class InProcess
 	}
 
 	// The first level's scene from the start program's builders, its logic switched on as the loading screen does
-	// once its countdown is over. The touch zones of an earlier case's gnome are dropped first; profile changes
+	// once its countdown is over. An earlier case's level is left first as a scene change leaves it (its GameLogic
+	// destroyed, which empties the bug and mushroom pools), and its gnome's touch zones are dropped; profile changes
 	// (such as gadgets equipped) go in before the level loads.
 	public static GameLogic StartFirstLevel(Action beforeLevel = null)
 	{
+		foreach (GameLogic level in Player.FindAll<GameLogic>())
+			UnityEngine.Object.DestroyImmediate(level.gameObject);
 		TouchEventManager.UnInstanceTouchEventManager();
 		Start();
 		beforeLevel?.Invoke();

@@ -287,22 +287,50 @@ public class RulesTests
 
 	// A gadget dragged from the HUD bar goes down on the block under the finger: held over a free block (20, 41)
 	// whose row below holds a mushroom, its shadow shows there; let go, the grenade is placed and its slot runs.
+	// Retried (the pause menu's Retry) while the grenade is still in the air, the level clears it without a fault.
 	[Fact]
 	public void ADraggedGadgetGoesDownOnTheFreeBlockUnderTheFinger()
 	{
-		InProcess.StartFirstLevel(() => AutoSaveManager.Instance.SetFavoriteWeaponForSlot(3, (int)E_WEAPON_TYPES.E_WEAPON_GRENADE_BOMB));
+		GameLogic game = InProcess.StartFirstLevel(() => AutoSaveManager.Instance.SetFavoriteWeaponForSlot(3, (int)E_WEAPON_TYPES.E_WEAPON_GRENADE_BOMB));
 		Player.RunFrames(3);
 		Assert.True(Environment.isPlacableBlock(20, 41) && Environment.hasMushroom(20, 40));
-		Vector3 block = Camera.mainCamera.WorldToScreenPoint(BehaviorStructs.getGridPoint(20, 41));
+		Vector2 finger = DragGadgetOver(20, 41);
+		GameObject shadow = Player.FindAll().First(go => go.name.StartsWith("WeaponShadow") && go.renderer.enabled);
+		Assert.Equal(new Vector2Int(20, 41), BehaviorStructs.pointToIndexInt(shadow.transform.position));
+		Player.TouchUp(finger.x, finger.y);
+		Player.RunFrames(3);
+		Assert.Contains(Player.Drawn, record => record.ToString() == kSlotRunning);
+		game.restartLevel();
+	}
+
+	// A fire tosser let go over the field burns for its life (10 s); then its slot cools down and comes back, with
+	// no fault on the way.
+	[Fact]
+	public void AFireTosserBurnsOutAndItsSlotComesBack()
+	{
+		InProcess.StartFirstLevel(() => AutoSaveManager.Instance.SetFavoriteWeaponForSlot(3, (int)E_WEAPON_TYPES.E_WEAPON_FIRE_TOSSER));
+		CommonData.sForceNotDie = true;
+		Player.RunFrames(3);
+		Vector2 finger = DragGadgetOver(20, 30);
+		Player.TouchUp(finger.x, finger.y);
+		Player.RunFrames(3);
+		Assert.Contains(Player.Drawn, record => record.ToString() == kSlotRunning);
+		Player.RunFrames(600);
+		Assert.DoesNotContain(Player.Drawn, record => record.ToString() == kSlotRunning);
+		Assert.DoesNotContain(Player.Log, line => line.Contains("Exception"));
+	}
+
+	const string kSlotRunning = "sprite [421,904 100x100] tex=icondrag_disabled_overlay.png";
+
+	// Takes the gadget in the HUD bar's first drag slot and holds it over the block; returns where the finger is.
+	static Vector2 DragGadgetOver(int x, int y)
+	{
+		Vector3 block = Camera.mainCamera.WorldToScreenPoint(BehaviorStructs.getGridPoint(x, y));
 		Player.TouchDown(471, 954);
 		Player.RunFrames(2);
 		Player.TouchMove(block.x, 1024 - block.y);
 		Player.RunFrames(2);
-		GameObject shadow = Player.FindAll().First(go => go.name.StartsWith("WeaponShadow") && go.renderer.enabled);
-		Assert.Equal(new Vector2Int(20, 41), BehaviorStructs.pointToIndexInt(shadow.transform.position));
-		Player.TouchUp(block.x, 1024 - block.y);
-		Player.RunFrames(3);
-		Assert.Contains(Player.Drawn, record => record.ToString() == "sprite [421,904 100x100] tex=icondrag_disabled_overlay.png");
+		return new Vector2(block.x, 1024 - block.y);
 	}
 
 	// A dragonfly starts at (15, 48) lifted by half the step toward the camera (DragonFly.getGridPoint), so it
