@@ -1540,7 +1540,8 @@ public class WeaponsManager : MonoBehaviour
 		if(null != aWeapon)
 		{
 			BaseWeapon lWeaponRef = aWeapon.GetComponent<BaseWeapon>();
-			// The grenade is no BaseWeapon and, as in Update, has no objects of its own to release.
+			// The grenade and the fire tosser are no BaseWeapons: the grenade, as in Update, has no
+			// objects of its own to release, and the fire tosser's are released by its caller.
 			if (lWeaponRef != null)
 				lWeaponRef.DestroyObjects();
 			UnityEngine.Object.Destroy(aWeapon);
@@ -1586,14 +1587,11 @@ public class WeaponsManager : MonoBehaviour
 		if(DestroyWeapon(ref mPheonixStoneInstance))
 			mIsPhoenixStoneActive = false;
 		
-		// The fire tosser is no BaseWeapon, so DestroyWeapon cannot release it.
+		// The fire tosser is no BaseWeapon, so its objects are released here before DestroyWeapon.
 		if(mFireTosserGrenadeInstance != null)
-		{
 			mFireTosserGrenadeInstance.GetComponent<FireTosser>().DestroyObjects();
-			UnityEngine.Object.Destroy(mFireTosserGrenadeInstance);
-			mFireTosserGrenadeInstance = null;
+		if(DestroyWeapon(ref mFireTosserGrenadeInstance))
 			mIsFireTosserBurnEffectOnGameField = false;
-		}
 		
 	}
 	
